@@ -1,0 +1,5 @@
+/// <summary>
+/// Uses PageBase behaviour unchanged, without back-button registration.
+/// </summary>
+public class PopupThankForChoosing : PageBase {
+}

@@ -1,0 +1,31 @@
+namespace Spine {
+	public class ScaleTimeline : TranslateTimeline {
+		public ScaleTimeline (int frameCount)
+			: base(frameCount) {
+		}
+
+		override public void Apply (Skeleton skeleton, float lastTime, float time, ExposedList<Event> firedEvents, float alpha) {
+			float[] frames = this.frames;
+			if (time < frames[0]) return; // Time is before first frame.
+
+			Bone bone = skeleton.bones.Items[boneIndex];
+
+			if (time >= frames[frames.Length - 3]) { // Time is after last frame.
+				bone.scaleX += (bone.data.scaleX * frames[frames.Length + PREV_X] - bone.scaleX) * alpha;
+				bone.scaleY += (bone.data.scaleY * frames[frames.Length + PREV_Y] - bone.scaleY) * alpha;
+				return;
+			}
+
+			// Interpolate between the previous frame and the current frame.
+			int frameIndex = Animation.binarySearch(frames, time, ENTRIES);
+			float prevX = frames[frameIndex + PREV_X];
+			float prevY = frames[frameIndex + PREV_Y];
+			float frameTime = frames[frameIndex];
+			float percent = GetCurvePercent(frameIndex / 3 - 1,
+				1 - (time - frameTime) / (frames[frameIndex + PREV_TIME] - frameTime));
+
+			bone.scaleX += (bone.data.scaleX * (prevX + (frames[frameIndex + X] - prevX) * percent) - bone.scaleX) * alpha;
+			bone.scaleY += (bone.data.scaleY * (prevY + (frames[frameIndex + Y] - prevY) * percent) - bone.scaleY) * alpha;
+		}
+	}
+}
