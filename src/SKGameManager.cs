@@ -21,7 +21,8 @@ public class SKGameManager : MonoBehaviour
     internal static SKGameManager Instance;
     internal static int time, totalTime;
 
-    internal int Score, Life, DuiGa, MaxDuiGa;
+    internal int Life, DuiGa, MaxDuiGa;
+    internal int Score { get { return GameData.Score; } set { GameData.Score = value; } }
 
     public Spine.Unity.SkeletonDataAsset[] SpineAnim;
 
@@ -57,14 +58,14 @@ public class SKGameManager : MonoBehaviour
         // One minute is allowed per wave, e.g. 5 waves give 300 seconds.
         totalTime = SKLoadMap.countWave * 60;
         time = 0;
-        // Ticks every second, but RunTime counts only while Playing, so paused or waiting seconds
+        // Ticks every second, but RunTime counts only while Play, so paused or waiting seconds
         // are not added.
         InvokeRepeating("RunTime", 0, 1);
     }
 
     void RunTime()
     {
-        if (stateGame != StateGame.Playing) return;
+        if (stateGame != StateGame.Play) return;
 
         time++;
         // Shown as mm:ss, e.g. 125 gives "02:05"; past 99 minutes the minutes show three digits.

@@ -413,7 +413,7 @@ public class SKLoadMap : MonoBehaviour
     {
         switch (idBoss)
         {
-            case 0: return arrBoss[idBoss].GetComponent<SKBoss>().Spawn().gameObject;
+            case 0: return arrBoss[idBoss].GetComponent<SKBoss1>().Spawn().gameObject;
             case 1: return arrBoss[idBoss].GetComponent<SKBoss2>().Spawn().gameObject;
             case 2: return arrBoss[idBoss].GetComponent<SKBoss3>().Spawn().gameObject;
             case 3: return arrBoss[idBoss].GetComponent<SKBoss5>().Spawn().gameObject;

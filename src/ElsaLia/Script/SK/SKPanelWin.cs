@@ -97,6 +97,7 @@ namespace ElsaLia.Script.SK
             // Read with the map number before the wrap below changes it.
             this.highScore = PlayerPrefs.GetInt("highScore" + PlayerPrefs.GetInt("map"));
             this.txtScore.text = SKGameManager.Instance.Score + string.Empty;
+            totalCoin = GameData.Coin;
             // Only a strictly higher total replaces the stored best; a tie leaves it unchanged.
             if (highScore < SKGameManager.Instance.Score + bonus)
             {

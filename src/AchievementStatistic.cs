@@ -1,0 +1,4 @@
+public static class AchievementStatistic
+{
+    public static int TimeEndless, NumEnemiesKilled, KillBoss;
+}

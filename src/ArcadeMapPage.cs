@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ArcadeMapPage : PageBase
+{
+    /// <summary>
+    /// Unlocks the level after level in "max_map" (the key SelectLevelManager reads); never lowers it.
+    /// </summary>
+    public void OpenLevel(int level)
+    {
+        if (PlayerPrefs.GetInt("max_map") <= level) PlayerPrefs.SetInt("max_map", level + 1);
+    }
+}

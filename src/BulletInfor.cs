@@ -1,0 +1,5 @@
+[System.Serializable]
+public class BulletInfor
+{
+    public int BulletLevel = 1;
+}

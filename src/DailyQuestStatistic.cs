@@ -1,0 +1,4 @@
+public static class DailyQuestStatistic
+{
+    public static int NumEnemiesKilledA, NumEnemiesKilledE, NumEnemiesKilledAll;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Uses PageBase behaviour unchanged.
+/// </summary>
+public class PopupSkipLevelPage : PageBase
+{
+}

@@ -1,0 +1,6 @@
+global using StateGame = SKEnumDefineGame.StateGame;
+
+public class SKEnumDefineGame
+{
+    public enum StateGame { Waiting, Ready, Play, Pause, Win, GameOver }
+}
