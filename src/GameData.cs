@@ -13,8 +13,8 @@ public static class GameData
     private static int _score;
     private static List<ShipInfo> _infors;
 
-    // This round's coins, mode (0 arcade, 1 endless), rockets and the boosts bought for it.
-    public static int Coin, PlayMode, Rocket, Boost1, Boost2, Boost3, BulletType;
+    // This round's coins, mode (0 arcade, 1 endless) and rockets.
+    public static int Coin, PlayMode, Rocket, BulletType;
     public static float TimePlay, DefaultTime = 1;
     public static List<BulletInfor> BulletInfors = new List<BulletInfor> { new BulletInfor(), new BulletInfor(), new BulletInfor() };
 
@@ -27,6 +27,11 @@ public static class GameData
             if (OnScoreChanged != null) OnScoreChanged();
         }
     }
+
+    // The boosts bought in the shops: their stock under the shop's keys, spent by the next round.
+    public static int Boost1 { get { return PlayerPrefs.GetInt(GameTag.shopBullet1); } set { PlayerPrefs.SetInt(GameTag.shopBullet1, value); } }
+    public static int Boost2 { get { return PlayerPrefs.GetInt(GameTag.shopBullet2); } set { PlayerPrefs.SetInt(GameTag.shopBullet2, value); } }
+    public static int Boost3 { get { return PlayerPrefs.GetInt(GameTag.shopBullet3); } set { PlayerPrefs.SetInt(GameTag.shopBullet3, value); } }
 
     public static int TotalCoin
     {

@@ -2,5 +2,6 @@ global using StateGame = SKEnumDefineGame.StateGame;
 
 public class SKEnumDefineGame
 {
-    public enum StateGame { Waiting, Ready, Play, Pause, Win, GameOver }
+    // Play comes first: outside a round (the menus) the state is Play, so the back key works there.
+    public enum StateGame { Play, Pause, Win, GameOver, Waiting, Ready }
 }
