@@ -166,8 +166,7 @@ public static partial class Scenes
         {
             var go = Go("Boss" + i, pre, typeof(AudioSource), typeof(BossScore), bosses[i]);
             var b = lm.arrBoss[i] = (MonoBehaviour)go.GetComponent(bosses[i]);
-            Set(b, "MaxHealth", 200f + 100 * i);
-            Set(b, "Health", 200f + 100 * i);
+            Set(b, "MaxHealth", 200f + 50 * i);
             Set(b, "typeBoss", TypeBoss.Boss2);
             Set(b, "skAni", Add<SkeletonAnimation>("boss" + i, go.transform));
             Set(b, "Eff", Add<ParticleSystem>("BossEff", go.transform));
@@ -194,6 +193,7 @@ public static partial class Scenes
         pl._collider.points = new[] { new Vector2(-0.4f, -0.4f), new Vector2(0.4f, -0.4f), new Vector2(0, 0.5f) };
         Kinematic(pl);
         pl.Animation = Add<SkeletonAnimation>("Ship", pl.transform);
+        pl._damBullet = new List<float> { 0.8f, 1f, 0.3f }; // level 1 of SKBulletManager.StartDame
         pl.EffectDie = Spr("ShipExplode", pl.transform).Off().gameObject;
         pl.Particle = Add<ParticleSystem>("ShipTrail", pl.transform);
         pl.Duoi = Spr("ShipFlame", pl.transform).At(0, -0.6f).gameObject;

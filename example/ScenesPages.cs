@@ -158,7 +158,9 @@ public static partial class Scenes
         loading.Off();
         var top = Go("TopCoin", ui, UI);
         var coins = top.AddComponent<BuyCoint>();
-        coins.PnShop = buy.gameObject;
+        var coinShop = PanelShop(ui).Off();
+        Btn("BtnCoinPack", coinShop.transform, () => iap.BuyConsumable(UnityIapKey.Coins[0].Key));
+        coins.PnShop = coinShop.gameObject;
         Btn("BtnAddCoin", top.transform, coins.ShowShop);
         pm.TopCoin = top;
         top.SetActive(false);

@@ -123,6 +123,7 @@ public class SKBoss3 : GamePool<SKBoss3> {
 		}
 	}
 	void Attack(){
+		skAni.AnimationName = stateNormal();
 		ShotControl (1);
 		// Float range: Move runs again 5 to 6 seconds after each attack.
 		Invoke ("Move",UnityEngine.Random.Range(5f,6f));

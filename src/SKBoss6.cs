@@ -177,6 +177,7 @@ public class SKBoss6 : GamePool<SKBoss6>
 
     private void Attack()
     {
+        skAni.AnimationName = stateNormal();
         ShotControl(UnityEngine.Random.Range(0, 2));
         Move();
     }
@@ -206,7 +207,7 @@ public class SKBoss6 : GamePool<SKBoss6>
             }
             return "30%";
         }
-        if (id == 1)
+        if (id == 2)
         {
             EffHit(4);
         }

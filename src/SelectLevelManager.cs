@@ -47,6 +47,8 @@ public class SelectLevelManager : MonoBehaviour
             // A fresh local per iteration gives each listener its own button; capturing i instead
             // would make every listener see the final value.
             Button btn = btnLevels[i];
+            // Levels above the highest unlocked one stay locked.
+            btn.interactable = i + 1 <= maxLevel;
             if (i + 1 == level)
             {
                 goEff.transform.SetParent(btn.transform);

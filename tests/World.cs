@@ -34,6 +34,7 @@ public abstract class World : IDisposable
         GameData.OnScoreChanged = null;
         SKGameManager.stateGame = SKEnumDefineGame.StateGame.Play;
         SKPlayerController.isDie = false;
+        typeof(GameData).GetField("_infors", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         // The store keeps the controller of the first UnityIap across scenes; each test starts unbought.
         foreach (var f in typeof(UnityIap).GetFields(BindingFlags.NonPublic | BindingFlags.Static)) f.SetValue(null, null);
         if (!registered) { Scenes.RegisterAll(); registered = true; }

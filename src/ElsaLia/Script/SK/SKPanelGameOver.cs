@@ -124,8 +124,8 @@ namespace ElsaLia.Script.SK
             if (SKGameManager.Instance.Score < score)
             {
                 score = SKGameManager.Instance.Score;
-                txtScore.text = score.ToString();
             }
+            txtScore.text = score.ToString();
             if (SKGameManager.Instance.Score == score)
             {
                 count = 0;
