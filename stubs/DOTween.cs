@@ -9,11 +9,11 @@ namespace DG.Tweening.Plugins.Options { internal class OptionsPlaceholder { } }
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum Ease { Unset, Linear, OutQuad, OutBack }
+    public enum Ease { Linear, OutQuad, OutBack }
     public enum LoopType { Restart, Yoyo, Incremental }
-    public enum RotateMode { Fast, FastBeyond360 }
+    public enum RotateMode { FastBeyond360 }
     public enum PathType { Linear, CatmullRom }
-    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
+    public enum PathMode { Ignore, Full3D }
 
     public class Tween
     {
@@ -196,15 +196,13 @@ namespace DG.Tweening
                 u => { var v = t.localScale; v.y = L(s, end, u); t.localScale = v; });
         }
 
-        // Fast takes the short way round; FastBeyond360 goes by the full difference (Incremental loops keep adding).
-        public static Tweener DORotate(this Transform t, Vector3 end, float duration, RotateMode mode = RotateMode.Fast)
+        // FastBeyond360 goes by the full difference (Incremental loops keep adding).
+        public static Tweener DORotate(this Transform t, Vector3 end, float duration, RotateMode mode)
         {
             Vector3 s = default, e = end;
             return TweenManager.Add(t, duration, () =>
             {
                 s = t.eulerAngles;
-                Func<float, float, float> w = (a, b) => a + (((b - a) % 360 + 540) % 360 - 180);
-                if (mode == RotateMode.Fast) e = new Vector3(w(s.x, end.x), w(s.y, end.y), w(s.z, end.z));
                 return Vector3.Distance(s, e);
             }, u => t.eulerAngles = L(s, e, u));
         }

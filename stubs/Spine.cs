@@ -17,9 +17,7 @@ namespace Spine
 
     public class BoneData
     {
-        public string name;
         public float x, y, scaleX = 1, scaleY = 1, shearX, shearY;
-        public BoneData(string name = null) { this.name = name; }
     }
 
     public class Bone
@@ -32,7 +30,7 @@ namespace Spine
 
     public class Skeleton { public ExposedList<Bone> bones = new ExposedList<Bone>(); }
 
-    public class Event { public string name; }
+    public class Event { }
 
     public static class Animation
     {
@@ -45,13 +43,11 @@ namespace Spine
         }
     }
 
-    // Each span between two keys is linear (default), stepped, or a Bezier curve (cx1, cy1, cx2, cy2).
+    // Each span between two keys is linear (default) or a Bezier curve (cx1, cy1, cx2, cy2).
     public abstract class CurveTimeline
     {
         readonly float[][] curves;
         protected CurveTimeline(int frameCount) { curves = new float[Math.Max(frameCount - 1, 0)][]; }
-        public void SetLinear(int frameIndex) { curves[frameIndex] = null; }
-        public void SetStepped(int frameIndex) { curves[frameIndex] = new float[0]; }
         public void SetCurve(int frameIndex, float cx1, float cy1, float cx2, float cy2) { curves[frameIndex] = new[] { cx1, cy1, cx2, cy2 }; }
 
         public float GetCurvePercent(int frameIndex, float percent)
@@ -59,7 +55,6 @@ namespace Spine
             percent = Math.Clamp(percent, 0, 1);
             var c = curves[frameIndex];
             if (c == null) return percent;
-            if (c.Length == 0) return 0;
             Func<float, float, float, float> bz = (t, a, b) => 3 * (1 - t) * (1 - t) * t * a + 3 * (1 - t) * t * t * b + t * t * t;
             float lo = 0, hi = 1;
             for (int i = 0; i < 30; i++) { float m = (lo + hi) / 2; if (bz(m, c[0], c[2]) < percent) lo = m; else hi = m; }

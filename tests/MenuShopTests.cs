@@ -11,9 +11,7 @@ using Xunit;
 // Win and pause panels, level select, the shops, the store, ads and the back key.
 public class MenuShopTests : World
 {
-    // GameData caches the ship flags in a static, as a running app would; each test starts a new app.
-    public MenuShopTests() => NewApp();
-
+    // GameData caches the ship flags in a static, as a running app would: a restart drops it.
     static void NewApp() => typeof(GameData).GetField("_infors", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
     static int P(string key) => PlayerPrefs.GetInt(key);

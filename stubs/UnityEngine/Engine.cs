@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float timeScale { get => scale; set => scale = value < 0 ? 0 : value; }
         public static float time => (float)Engine.now;
         public static float unscaledTime => (float)Engine.unow;
-        public static float realtimeSinceStartup => (float)Engine.unow;
         public static int frameCount { get; internal set; }
     }
 
@@ -32,14 +31,12 @@ namespace UnityEngine
         public void Reset() { }
     }
     public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> f; public WaitUntil(Func<bool> predicate) { f = predicate; } public override bool keepWaiting => !f(); }
-    public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> f; public WaitWhile(Func<bool> predicate) { f = predicate; } public override bool keepWaiting => f(); }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour b;
         internal readonly Stack<IEnumerator> st = new Stack<IEnumerator>();
         internal IEnumerator root;
-        internal string name;
         internal bool done;
         internal int frame;          // frame of the last yield: resumes in a later frame
         internal double at;          // WaitForSeconds: scaled time to resume at
@@ -181,7 +178,7 @@ namespace UnityEngine
             if (m == null) return;
             if (m.ReturnType == typeof(void)) Call(c, m);
             else if (c is MonoBehaviour b)
-                try { StartCo(b, m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, null, null) as IEnumerator, null); } catch (Exception e) { Report(e); }
+                try { StartCo(b, m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, null, null) as IEnumerator); } catch (Exception e) { Report(e); }
         }
 
         internal static void Register(GameObject g) => objects.Add(g);
@@ -260,7 +257,7 @@ namespace UnityEngine
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCo(MonoBehaviour b, IEnumerator e, string name)
+        internal static Coroutine StartCo(MonoBehaviour b, IEnumerator e)
         {
             if (e == null) return null;
             if (!b.go.activeInHierarchy)
@@ -268,7 +265,7 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the game object '{b.name}' is inactive!");
                 return null;
             }
-            var c = new Coroutine { b = b, root = e, name = name };
+            var c = new Coroutine { b = b, root = e };
             c.st.Push(e);
             (b.cos ??= new List<Coroutine>()).Add(c);
             cos.Add(c);
@@ -333,11 +330,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour b, string name)
         {
             foreach (var v in invs) if (v.b == b && (name == null || v.name == name)) v.dead = true;
-        }
-        internal static bool IsInvoking(MonoBehaviour b, string name)
-        {
-            foreach (var v in invs) if (!v.dead && v.b == b && (name == null || v.name == name)) return true;
-            return false;
         }
 
         // Scaled time; keep running on inactive objects; a short repeat rate catches up within the frame.

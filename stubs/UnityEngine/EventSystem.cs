@@ -12,7 +12,6 @@ namespace UnityEngine.EventSystems
             get { if (cur == null) cur = FindObjectOfType<EventSystem>(); return cur; }
             set => cur = value;
         }
-        public bool IsPointerOverGameObject() => PointerOverUI;
         public bool IsPointerOverGameObject(int pointerId) => PointerOverUI;
     }
 

@@ -30,9 +30,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Clone(original, parent, worldPositionStays, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, null, false, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, (position, rotation));
         public static void Destroy(Object obj, float t = 0) => Engine.Destroy(obj, t);
 
         // Only root objects (or components on them) are kept, as in Unity; a DDOL root later parented
@@ -79,11 +77,9 @@ namespace UnityEngine
         public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type t) => go.GetComponent(t);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
         public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, null, options);
 
@@ -112,15 +108,9 @@ namespace UnityEngine
     {
         internal List<Coroutine> cos;
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCo(this, routine, null);
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = Engine.Method(GetType(), methodName);
-            return m == null ? null : Engine.StartCo(this, m.Invoke(this, null) as IEnumerator, methodName);
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCo(this, routine);
         public void StopCoroutine(IEnumerator routine) => StopWhere(c => ReferenceEquals(c.root, routine));
         public void StopCoroutine(Coroutine routine) => StopWhere(c => c == routine);
-        public void StopCoroutine(string methodName) => StopWhere(c => c.name == methodName);
         public void StopAllCoroutines() => StopWhere(c => true);
         void StopWhere(Predicate<Coroutine> p)
         {
@@ -132,8 +122,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate, true);
         public void CancelInvoke() => Engine.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-        public bool IsInvoking() => Engine.IsInvoking(this, null);
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -247,26 +235,9 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Engine.Send(this, methodName, value, options);
         public void SendMessage(string methodName, SendMessageOptions options) => Engine.Send(this, methodName, null, options);
-        public bool CompareTag(string t) => tag == t;
-
-        // The first active object of that name, in hierarchy order.
-        public static GameObject Find(string name)
-        {
-            foreach (var r in Engine.Roots) { var g = Find(r, name); if (g != null) return g; }
-            return null;
-        }
-        static GameObject Find(GameObject g, string name)
-        {
-            if (!g.self) return null;
-            if (g.name == name) return g;
-            foreach (var k in g.tr.kids) { var f = Find(k.go, name); if (f != null) return f; }
-            return null;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute

@@ -39,7 +39,6 @@ namespace UnityEngine
             }
         }
 
-        public Rect bounds { get { UpdateShape(); return new Rect(c.x - h.x, c.y - h.y, 2 * h.x, 2 * h.y); } }
 
         internal bool Contains(Vector2 p)
         {
@@ -96,9 +95,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public Transform transform => collider != null ? collider.transform : null;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static partial class Physics2D
@@ -136,7 +133,7 @@ namespace UnityEngine
                 var q = new Vector2(Mathf.Clamp(c.c.x, origin.x - box.x, origin.x + box.x), Mathf.Clamp(c.c.y, origin.y - box.y, origin.y + box.y));
                 bool hit = c.Circle ? (q - c.c).sqrMagnitude <= c.h.x * c.h.x
                     : Mathf.Abs(c.c.x - origin.x) <= c.h.x + box.x && Mathf.Abs(c.c.y - origin.y) <= c.h.y + box.y;
-                if (hit) hits.Add(new RaycastHit2D { collider = c, point = q });
+                if (hit) hits.Add(new RaycastHit2D { collider = c });
             }
             return hits.ToArray();
         }
@@ -145,7 +142,7 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = ~4)
         {
             var c = At(origin, layerMask);
-            return new RaycastHit2D { collider = c, point = c != null ? origin : Vector2.zero };
+            return new RaycastHit2D { collider = c };
         }
 
         public static Collider2D OverlapPoint(Vector2 point, int layerMask = ~4) => At(point, layerMask);

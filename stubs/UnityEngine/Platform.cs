@@ -7,15 +7,15 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum KeyCode { Escape = 27 }
+    public enum TouchPhase { Began, Moved, Ended }
+    public enum RuntimePlatform { WindowsPlayer = 2, IPhonePlayer = 8, Android = 11 }
+    public enum TextureFormat { RGB24 = 3 }
 
     public struct Touch
     {
         public int fingerId;
-        public Vector2 position, deltaPosition;
+        public Vector2 position;
         public TouchPhase phase;
     }
 
@@ -64,7 +64,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         static Camera cached;
-        public bool orthographic = true;
         public float orthographicSize = 5;
         public float aspect = (float)Screen.width / Screen.height;
 

@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Sprite(string name = "Sprite") { this.name = name; }
-        public static Sprite Create(string name) => new Sprite(name);
     }
 
     public class Material : Object
@@ -15,15 +14,13 @@ namespace UnityEngine
     // Keeps no pixels: nothing is drawn.
     public class Texture2D : Object
     {
-        public int width, height;
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) { }
         public void ReadPixels(Rect source, int destX, int destY) { }
     }
 
     public class SpriteRenderer : Behaviour
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class Animator : Behaviour { }

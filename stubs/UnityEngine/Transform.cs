@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     // World values compose position, rotation and scale through the parents (full TRS).
     public class Transform : Component, IEnumerable
     {
@@ -17,15 +15,11 @@ namespace UnityEngine
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Quaternion localRotation { get => lr; set => lr = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Vector3 position { get => p is null ? lp : p.TransformPoint(lp); set => lp = p is null ? value : p.InverseTransformPoint(value); }
         public Quaternion rotation { get => p is null ? lr : p.rotation * lr; set => lr = p is null ? value : Quaternion.Inverse(p.rotation) * value; }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => p is null ? ls : Vector3.Scale(p.lossyScale, ls);
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
-        public Transform parent { get => p; set => SetParent(value, true); }
-        public Transform root { get { var t = this; while (!(t.p is null)) t = t.p; return t; } }
+        public Transform parent => p;
         public int childCount => kids.Count;
 
         public Vector3 TransformPoint(Vector3 v) { var w = lp + lr * Vector3.Scale(ls, v); return p is null ? w : p.TransformPoint(w); }
@@ -36,8 +30,7 @@ namespace UnityEngine
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? rotation * translation : translation;
+        public void Translate(Vector3 translation) => position += rotation * translation;
 
         public void SetParent(Transform parent, bool worldPositionStays = true)
         {
@@ -59,7 +52,6 @@ namespace UnityEngine
         }
 
         public Transform GetChild(int index) => kids[index];
-        public int GetSiblingIndex() => p is null ? 0 : p.kids.IndexOf(this);
         public void SetAsFirstSibling() { if (p is null) return; p.kids.Remove(this); p.kids.Insert(0, this); }
         public void SetAsLastSibling() { if (p is null) return; p.kids.Remove(this); p.kids.Add(this); }
         // A direct child by name, or a path "a/b".

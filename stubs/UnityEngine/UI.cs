@@ -8,7 +8,7 @@ namespace UnityEngine
         public float alpha = 1;
     }
 
-    public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender, MaxUpdateValue }
+    public enum CanvasUpdate { Layout }
 }
 
 namespace UnityEngine.UI
