@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using ElsaLia.Script.SK;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

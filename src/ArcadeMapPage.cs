@@ -7,6 +7,6 @@ public class ArcadeMapPage : PageBase
     /// </summary>
     public void OpenLevel(int level)
     {
-        if (PlayerPrefs.GetInt("max_map") <= level) PlayerPrefs.SetInt("max_map", level + 1);
+        if (PlayerPrefs.GetInt(GameTag.max_map) <= level) PlayerPrefs.SetInt(GameTag.max_map, level + 1);
     }
 }

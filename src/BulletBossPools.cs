@@ -1,5 +1,3 @@
-using UnityEngine;
-
 // SKBulletBoss.Recyle raises OnRecyle and Spawn raises OnSpawn, then returns Obj: both reach the pool here.
 public class BulletBossPool<T> : GamePool<T> where T : BulletBossPool<T> {
 	protected void Awake(){

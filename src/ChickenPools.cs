@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public class ChickenPool<T> : GamePool<T> where T : ChickenPool<T> {
 	protected void Awake(){
 		GetComponent<Chicken> ().OnRecyle += this.Recycle;

@@ -1,5 +1,4 @@
 using System.Collections;
-using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -59,17 +58,8 @@ public class EndLessMode : MonoBehaviour
         chicken.InitEnermy(HealthPer);
         if (type == 0) chicken.SetTypeChicken0();
         // Flies in from above the field to a random place in its top half.
-        var posInit = new Vector3(Random.Range(-3f, 3f), Random.Range(1f, 5.5f)) - map.transform.position;
-        chicken.posInit = posInit;
-        chicken.transform.localScale = chicken.DefaultScale;
-        chicken.transform.localPosition = new Vector3(posInit.x, 8f - map.transform.position.y);
-        chicken.isMove = true;
-        chicken.transform.DOKill();
-        chicken.transform.DOLocalMove(posInit, Random.Range(1.5f, 2.5f)).SetEase(Ease.OutQuad).OnComplete(() =>
-        {
-            chicken.isDone = true;
-            chicken.isMove = false;
-        });
+        chicken.posInit = new Vector3(Random.Range(-3f, 3f), Random.Range(1f, 5.5f)) - map.transform.position;
+        SKChickenManager.FlyIn(chicken, new Vector3(chicken.posInit.x, 8f - map.transform.position.y), Random.Range(1.5f, 2.5f));
     }
 
     void Attack()

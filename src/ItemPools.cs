@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public class BulletSpace : GamePool<BulletSpace> {
 	void Awake(){
 		GetComponent<SKItem> ().OnRecyle += Recycle;

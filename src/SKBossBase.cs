@@ -70,9 +70,10 @@ public abstract class SKBossBase<T> : GamePool<T> where T : SKBossBase<T>
         SKGameManager.Instance.DisableItemEnemy();
         SKGameManager.stateGame = StateGame.Win;
         int prCount = Random.Range(70, 90);
+        var loot = Loot;
         for (int i = 0; i < prCount; i++)
         {
-            SKItem item = SKChickenManager.Instance.InstanceItem(Loot);
+            SKItem item = SKChickenManager.Instance.InstanceItem(loot);
             if (item) item.Init(transform.position + new Vector3(Random.Range(-0.3f, 0.3f), Random.Range(-0.3f, 0.3f)), -1);
         }
         if (GameSetting.IsSound && GetComponent<AudioSource>()) GetComponent<AudioSource>().Play();

@@ -30,7 +30,7 @@ public class SKBullet5 : MonoBehaviour
                 return;
             }
             // Local up turns to the target; the move below goes along it.
-            transform.eulerAngles = new Vector3(0, 0, Mathf.Atan2(arrow.y, arrow.x) * Mathf.Rad2Deg - 90);
+            transform.eulerAngles = new Vector3(0, 0, GameHelper.GetAngle(transform, target.transform.position));
         }
         transform.Translate(Vector3.up * Speed * Time.deltaTime);
         var pos = transform.position;

@@ -1,4 +1,5 @@
 using System.Collections;
+using DG.Tweening;
 using Spine.Unity;
 using UnityEngine;
 
@@ -85,6 +86,23 @@ public class SKChickenManager : MonoBehaviour
             if (Random.Range(0, DiveChance) == 0) chicken.SendMessage("MoveAttack", SendMessageOptions.DontRequireReceiver);
             else chicken.Attack();
         }
+    }
+
+    /// <summary>
+    /// Flies the chicken in from start (local) to its posInit; once there it may attack.
+    /// </summary>
+    internal static void FlyIn(SKChicken chicken, Vector3 start, float time)
+    {
+        var t = chicken.transform;
+        t.localScale = chicken.DefaultScale;
+        t.localPosition = start;
+        chicken.isMove = true;
+        t.DOKill();
+        t.DOLocalMove(chicken.posInit, time).SetEase(Ease.OutQuad).OnComplete(() =>
+        {
+            chicken.isDone = true;
+            chicken.isMove = false;
+        });
     }
 
     /// <summary>

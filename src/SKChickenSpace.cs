@@ -1,5 +1,4 @@
 using System.Collections;
-using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -12,11 +11,6 @@ public class SKChickenSpace : MonoBehaviour
     public float FireTime = 3f;
     public float BulletSpeed = 3f;
 
-    void Awake()
-    {
-        if (!rigid2d) rigid2d = GetComponent<Rigidbody2D>();
-    }
-
     void OnDisable()
     {
         isInit = false;
@@ -28,17 +22,9 @@ public class SKChickenSpace : MonoBehaviour
         chicken.Health = chicken.MaxHealth = info.Health;
         chicken.isDie = false;
         chicken.posInit = SKLoadMap.GridToVector(info.dx, info.dy);
-        transform.localScale = chicken.DefaultScale;
-        transform.localPosition = chicken.posInit + new Vector3(0, 8);
         isInit = true;
         rigid2d.gravityScale = 0;
-        chicken.isMove = true;
-        transform.DOKill();
-        transform.DOLocalMove(chicken.posInit, 2).SetEase(Ease.OutQuad).OnComplete(() =>
-        {
-            chicken.isDone = true;
-            chicken.isMove = false;
-        });
+        SKChickenManager.FlyIn(chicken, chicken.posInit + new Vector3(0, 8), 2);
         Attack2();
     }
 

@@ -95,7 +95,7 @@ namespace DG.Tweening
 
     public class Tweener : Tween { }
 
-    internal static partial class TweenManager
+    internal static class TweenManager
     {
         static readonly List<Tween> tweens = new List<Tween>();
 
@@ -109,16 +109,23 @@ namespace DG.Tweening
         internal static void Step()
         {
             // A throwing setter kills its tween (as DOTween's safe mode does); the others go on.
-            foreach (var t in tweens.ToArray())
+            // Tweens added meanwhile start next frame; killed ones are only flagged until RemoveAll.
+            for (int i = 0, n = tweens.Count; i < n; i++)
+            {
+                var t = tweens[i];
                 try { t.Update(); } catch (Exception e) { t.killed = true; Engine.Report(e); }
+            }
             tweens.RemoveAll(t => t.killed);
         }
 
         internal static int Kill(object target, bool complete)
         {
             int n = 0;
-            foreach (var t in tweens.ToArray())
+            for (int i = 0, count = tweens.Count; i < count; i++)
+            {
+                var t = tweens[i];
                 if (!t.killed && ReferenceEquals(t.target, target)) { t.Kill(complete); n++; }
+            }
             return n;
         }
     }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using ElsaLia.Script.SK;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -11,9 +10,6 @@ using Xunit;
 // Win and pause panels, level select, the shops, the store, ads and the back key.
 public class MenuShopTests : World
 {
-    // GameData caches the ship flags in a static, as a running app would: a restart drops it.
-    static void NewApp() => typeof(GameData).GetField("_infors", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-
     static int P(string key) => PlayerPrefs.GetInt(key);
 
     static void Prefs(params (string k, int v)[] kv)
@@ -22,8 +18,6 @@ public class MenuShopTests : World
     }
 
     static string Scene => SceneManager.GetActiveScene().name;
-
-    static string Txt(string name) => Obj(name).GetComponent<Text>().text;
 
     static bool On(string name) => Obj(name) != null;
 

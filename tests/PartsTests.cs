@@ -12,7 +12,6 @@ using Object = UnityEngine.Object;
 public class PartsTests : World
 {
     static Sprite Img(Button b) => b.GetComponent<Image>().sprite;
-    static string Txt(string name) => Obj(name).GetComponent<Text>().text;
 
     void StartRound(int map)
     {

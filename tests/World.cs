@@ -34,7 +34,7 @@ public abstract class World : IDisposable
         GameData.OnScoreChanged = null;
         SKGameManager.stateGame = SKEnumDefineGame.StateGame.Play;
         SKPlayerController.isDie = false;
-        typeof(GameData).GetField("_infors", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        NewApp();
         // The store keeps the controller of the first UnityIap across scenes; each test starts unbought.
         foreach (var f in typeof(UnityIap).GetFields(BindingFlags.NonPublic | BindingFlags.Static)) f.SetValue(null, null);
         if (!registered) { Scenes.RegisterAll(); registered = true; }
@@ -45,6 +45,9 @@ public abstract class World : IDisposable
         Console.SetOut(stdout);
         File.Delete(prefs);
     }
+
+    // GameData caches the ship flags in a static, as a running app would: a restart drops it.
+    protected static void NewApp() => typeof(GameData).GetField("_infors", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
     /// <summary>What the game and the host printed so far.</summary>
     protected string Log => log.ToString();
@@ -95,6 +98,8 @@ public abstract class World : IDisposable
     protected static GameObject Obj(string name) => Object.FindObjectsOfType<GameObject>().FirstOrDefault(o => o.name == name);
 
     protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+
+    protected static string Txt(string name) => Obj(name).GetComponent<UnityEngine.UI.Text>().text;
 
     protected static SKEnumDefineGame.StateGame State => SKGameManager.stateGame;
 }

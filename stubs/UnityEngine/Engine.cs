@@ -58,9 +58,6 @@ namespace UnityEngine
         static readonly List<Object> destroyQ = new List<Object>();
         static readonly List<(Object o, double at)> timed = new List<(Object, double)>();
 
-        /// <summary>Print the stack trace of exceptions caught from game callbacks.</summary>
-        public static bool Trace;
-
         /// <summary>Live root objects, in creation order.</summary>
         public static List<GameObject> Roots
         {
@@ -73,7 +70,6 @@ namespace UnityEngine
         {
             if (e is TargetInvocationException t && t.InnerException != null) e = t.InnerException;
             Debug.LogError("Exception: " + e.GetType().Name + ": " + e.Message);
-            if (Trace) Console.Out.WriteLine(e.StackTrace);
         }
 
         /// <summary>One frame of 1/60 s.</summary>
@@ -410,13 +406,11 @@ namespace UnityEngine
             var pairs = new List<(Component a, Component b)>();
             var root = CopyTree(src, map, pairs);
             root.name = src.name + "(Clone)";
-            Func<object, object> remap = v => Copy(v, true, map, 0);
             foreach (var (a, b) in pairs)
                 if (!(a is Transform))
                 {
                     if (a is Behaviour ba) ((Behaviour)b)._enabled = ba._enabled;
                     CopyFields(a, b, map);
-                    try { b.OnCloned(a, remap); } catch (Exception e) { Report(e); }
                 }
             Transform t = root.tr, s = src.tr;
             if (parent is null) { t.lp = s.position; t.lr = s.rotation; }

@@ -84,11 +84,9 @@ namespace UnityEngine
         public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, null, options);
 
         internal virtual bool Enabled => true;
-        // Hooks for stub components: after AddComponent/clone creation, when destroyed, and after Instantiate
-        // copied the fields (remap maps an original reference to its copy).
+        // Hooks for stub components: after AddComponent/clone creation, and when destroyed.
         internal virtual void OnAddedInternal() { }
         internal virtual void OnDestroyInternal() { }
-        internal virtual void OnCloned(Component original, Func<object, object> remap) { }
     }
 
     public class Behaviour : Component
@@ -97,9 +95,8 @@ namespace UnityEngine
         public bool enabled
         {
             get => _enabled;
-            set { if (_enabled == value) return; _enabled = value; OnEnabledChanged(); Engine.Refresh(this); }
+            set { if (_enabled == value) return; _enabled = value; Engine.Refresh(this); }
         }
-        internal virtual void OnEnabledChanged() { }
         internal override bool Enabled => _enabled;
         public bool isActiveAndEnabled => _enabled && go.activeInHierarchy;
     }

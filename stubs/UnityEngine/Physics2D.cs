@@ -98,7 +98,7 @@ namespace UnityEngine
         public Transform transform => collider != null ? collider.transform : null;
     }
 
-    public static partial class Physics2D
+    public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
         static readonly List<Collider2D> live = new List<Collider2D>();
