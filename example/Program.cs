@@ -96,7 +96,7 @@ public static class Program
         EventSystem.PointerOverUI = false;
     }
 
-    // Texts, buttons and what draws on screen, one line each; identical drawings grouped.
+    // Texts, buttons and what draws on screen (images with a sprite too), one line each; identical drawings grouped.
     static void Show()
     {
         var draws = new List<(string name, Vector3 pos)>();
@@ -113,6 +113,8 @@ public static class Program
             if (((sr != null && sr.enabled) || (ps != null && ps.isPlaying) || (sk != null && sk.enabled))
                 && Mathf.Abs(at.x) < 4 && Mathf.Abs(at.y) < 7) // on screen
                 draws.Add((Regex.Replace(g.name, @"\(Clone\).*$", ""), at));
+            var img = g.GetComponent<Image>(); // UI, placed in canvas units
+            if (img != null && img.enabled && img.sprite != null && g.transform.localScale != Vector3.zero) draws.Add((g.name, at));
         }
         foreach (var grp in draws.GroupBy(d => d.name))
         {

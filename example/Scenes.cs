@@ -109,11 +109,18 @@ public static partial class Scenes
         return g.transform;
     }
 
-    public static SKPanelShop PanelShop(Transform parent)
+    // A button for each coin pack, bought through the scene's store.
+    static void CoinPacks(Transform parent, UnityIap iap)
+    {
+        foreach (var pack in UnityIapKey.Coins) Btn("BtnCoin" + pack.Value, parent, () => iap.BuyConsumable(pack.Key));
+    }
+
+    public static SKPanelShop PanelShop(Transform parent, UnityIap iap)
     {
         var p = Add<SKPanelShop>("SKPanelShop", parent, UI, typeof(Image));
         Txt("TxtCoinShop", p.transform, "COIN SHOP");
         p.btnExit = Btn("btnExit", p.transform);
+        CoinPacks(p.transform, iap);
         return p;
     }
 
@@ -122,20 +129,21 @@ public static partial class Scenes
     static void SelectLevel()
     {
         var ui = Basics();
-        var panel = PanelShop(ui);
+        var panel = PanelShop(ui, Add<UnityIap>("UnityIap", null));
         // The shop wakes before the map, which hides it and later calls ShopSelectLevel.Instance.
         var shop = Add<ShopSelectLevel>("ShopSelectLevel", ui, UI);
         shop.bg1 = Add<Image>("bg1", shop.transform, UI).transform;
         shop.panelShop = panel;
         shop.trnSelect = Add<Image>("trnSelect", shop.transform, UI).transform;
-        int[] price = { SKGlobal.ValueBullet0, SKGlobal.ValueBullet1, SKGlobal.ValueBullet2, SKGlobal.ValueBullet3 };
+        // The items whose stock a round spends (GameData.Boost1-3).
+        int[] price = { SKGlobal.ValueBullet1, SKGlobal.ValueBullet2, SKGlobal.ValueBullet3 };
         shop.listItem = new ItemShopSelectLevel[price.Length];
         for (int i = 0; i < price.Length; i++)
         {
-            var it = Add<ItemShopSelectLevel>("item" + i, shop.transform, UI, typeof(Image), typeof(Button), typeof(AudioSource), typeof(BoxCollider2D))
+            var it = Add<ItemShopSelectLevel>("item" + (i + 1), shop.transform, UI, typeof(Image), typeof(Button), typeof(AudioSource), typeof(BoxCollider2D))
                 .At(i % 2 * 3 - 1.5f, 1.5f - i / 2 * 2.5f);
             it.GetComponent<BoxCollider2D>().size = new Vector2(2, 2);
-            it.idBullet = i;
+            it.idBullet = i + 1;
             it.Coin = price[i];
             Txt("txtCoin", it.transform);
             Txt("txtCount", it.transform);
@@ -169,7 +177,7 @@ public static partial class Scenes
     {
         var ui = Basics();
         var sm = Add<ShopManager>("ShopManager", ui, UI);
-        sm.panelShop = PanelShop(ui);
+        sm.panelShop = PanelShop(ui, Add<UnityIap>("UnityIap", null));
         sm.panelInAp = Add<Image>("panelInAp", ui, UI).gameObject;
         sm.btnYes = Btn("btnYes", sm.panelInAp.transform);
         sm.btnNo = Btn("btnNo", sm.panelInAp.transform);

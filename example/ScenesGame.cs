@@ -168,13 +168,15 @@ public static partial class Scenes
             var b = lm.arrBoss[i] = (MonoBehaviour)go.GetComponent(bosses[i]);
             Set(b, "MaxHealth", 200f + 50 * i);
             Set(b, "typeBoss", TypeBoss.Boss2);
-            Set(b, "skAni", Add<SkeletonAnimation>("boss" + i, go.transform));
+            var skin = Add<SkeletonAnimation>("boss" + i, go.transform);
+            Set(b, "skAni", skin);
             Set(b, "Eff", Add<ParticleSystem>("BossEff", go.transform));
             Set(b, "spriteHealth", Spr("HealthBar", go.transform).At(0, 1.5f).transform);
             Set(b, "trnSpam", go.transform);
             Set(b, "goShotList", new List<GameObject> { Shot(go.transform, 0, egg), Shot(go.transform, 1, egg) });
             go.GetComponent<BossScore>().Score = 500 * (i + 1);
-            Trigger(Add<BoxCollider2D>("Col", go.transform), "Enemy").size = new Vector2(2.4f, 1.6f);
+            // On the skeleton, which a dead boss hides, so it takes no more hits.
+            Trigger(skin.gameObject.AddComponent<BoxCollider2D>(), "Enemy").size = new Vector2(2.4f, 1.6f);
         }
         Type[] shots = { typeof(bulletBoss2), typeof(bulletBoss3), typeof(bulletBoss4), typeof(bulletBoss5), typeof(bulletBoss6) };
         lm.SkBulletBoss = shots.Select((t, i) =>

@@ -37,7 +37,6 @@ public static partial class Scenes
         // Services first: their Awake sets the Instances that the rest uses.
         var sound = Add<SoundController>("SoundController", null, typeof(AudioSource), typeof(AudioSource), typeof(AudioSource));
         Fill(sound, null);
-        sound.OnSound = sound.OnMusic = true;
         sound.BulletSounds = new List<AudioClip> { new AudioClip("Bullet0"), new AudioClip("Bullet1"), new AudioClip("Bullet2") };
         sound.Pools = sound.GetComponents<AudioSource>().ToList();
         sound.Spawns = new List<AudioSource>();
@@ -142,7 +141,7 @@ public static partial class Scenes
 
         pm.ArcadeMapPage = Page<ArcadeMapPage>("ArcadeMapPage", ui);
         var buy = pm.PopupBuyCoin = Popup<PopupBuyCoin>("PopupBuyCoin", ui, "BUY COINS");
-        Btn("BtnCoin5000", buy.transform, () => iap.BuyConsumable(UnityIapKey.Coins[0].Key));
+        CoinPacks(buy.transform, iap);
         pm.GiftPage = Popup<GiftPage>("GiftPage", ui, "GIFT");
         pm.PopupSkipLevelPage = Popup<PopupSkipLevelPage>("PopupSkipLevelPage", ui, "SKIP LEVEL?");
         var rate = Popup<PopupRateUs>("PopupRateUs", ui, "RATE US");
@@ -157,8 +156,7 @@ public static partial class Scenes
         loading.Off();
         var top = Go("TopCoin", ui, UI);
         var coins = top.AddComponent<BuyCoint>();
-        var coinShop = PanelShop(ui).Off();
-        Btn("BtnCoinPack", coinShop.transform, () => iap.BuyConsumable(UnityIapKey.Coins[0].Key));
+        var coinShop = PanelShop(ui, iap).Off();
         coins.PnShop = coinShop.gameObject;
         Btn("BtnAddCoin", top.transform, coins.ShowShop);
         pm.TopCoin = top;

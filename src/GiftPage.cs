@@ -1,6 +1,17 @@
 /// <summary>
-/// Uses PageBase behaviour unchanged.
+/// The gift popup; it closes by the back key while shown.
 /// </summary>
 public class GiftPage : PageBase
 {
+    public override void ShowPage()
+    {
+        BackButtonController.AddBack(GetComponent<BackButtonEvent>());
+        base.ShowPage();
+    }
+
+    public override void HidePage()
+    {
+        BackButtonController.RemoveBack(GetComponent<BackButtonEvent>());
+        base.HidePage();
+    }
 }

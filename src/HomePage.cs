@@ -16,6 +16,6 @@ public class HomePage : PageBase
     {
         SoundController.PlaySoundEffect(SoundController.Instance.ButtonClick, 1f);
         GameData.PlayMode = 1;
-        PageManager.ShowPage(PageManager.Instance.StartArcadePage, false);
+        SceneManager.LoadScene("GamePlay");
     }
 }

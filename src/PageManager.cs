@@ -1,9 +1,10 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Holds every page of the page scene and the shared tab/button looks. Start opens the scene's
-/// first page: StartArcadePage in "GamePlay", HomePage otherwise ("Menu").
+/// Holds every page of the page scene and the shared tab/button looks. Start opens HomePage, and
+/// in "GamePlay" StartArcadePage over it.
 /// </summary>
 public class PageManager : MonoBehaviour
 {
@@ -24,7 +25,7 @@ public class PageManager : MonoBehaviour
     public Sprite ImgTabOn, ImgTabOff, ButtonOn, ButtonOff;
     public Color ColorTabOn, ColorTabOff, ColorButtonOn, CollorButtonOff;
 
-    private PageBase _current;
+    private readonly List<PageBase> _shown = new List<PageBase>();
 
     void Awake()
     {
@@ -33,18 +34,23 @@ public class PageManager : MonoBehaviour
 
     void Start()
     {
+        ShowPage(HomePage, false);
+        // The start page is a popup over HomePage, which its Exit and back key return to.
         if (SceneManager.GetActiveScene().name == "GamePlay") ShowPage(StartArcadePage, false);
-        else ShowPage(HomePage, false);
     }
 
     /// <summary>
-    /// Shows page; with hideCurrent the page shown before it (if another one) is hidden.
+    /// Shows page; with hideCurrent the pages shown before it (a page and the popups over it) are hidden.
     /// </summary>
     public static void ShowPage(PageBase page, bool hideCurrent)
     {
-        var current = Instance._current;
-        if (hideCurrent && current != null && current != page && current.gameObject.activeSelf) current.HidePage();
+        var shown = Instance._shown;
+        if (hideCurrent)
+        {
+            foreach (var p in shown) if (p != page && p.gameObject.activeSelf) p.HidePage();
+            shown.Clear();
+        }
         page.ShowPage();
-        Instance._current = page;
+        shown.Add(page);
     }
 }

@@ -30,6 +30,8 @@ public class SKGameManager : MonoBehaviour
     {
         Instance = this;
         MaxDuiGa = 25;
+        // Outside a round the state is Play; StartGame sets Waiting for the round.
+        stateGame = StateGame.Play;
     }
 
     public void StartGame()
@@ -103,8 +105,6 @@ public class SKGameManager : MonoBehaviour
                 if (stateGame == StateGame.GameOver) return;
                 // Normal speed is restored so the waits and the move in ShowWin play at real pace.
                 Time.timeScale = 1;
-                // Coins collected this match go into the lasting total.
-                GameData.TotalCoin += GameData.Coin;
                 PageManager.Instance.ArcadeMapPage.OpenLevel(GameData.CurrentMap);
                 StartCoroutine(ShowWin());
                 break;

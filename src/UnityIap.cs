@@ -14,6 +14,12 @@ public class UnityIap : MonoBehaviour, IStoreListener {
 
     private void Awake() {
         Instance = this;
+        // Coin packs add their amount to the balance; remove-ads turns the ads off.
+        OnPurchasingComplete += id => {
+            var pack = UnityIapKey.Coins.Find(c => c.Key == id);
+            if (pack != null) GameData.TotalCoin += pack.Value;
+            if (id == UnityIapKey.NonConsumableItems[0].Key) PlayerPrefs.SetInt("removeAds", 1);
+        };
     }
 
     void Start() {
@@ -130,8 +136,9 @@ public class UnityIap : MonoBehaviour, IStoreListener {
     }
 
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args) {
-        if (OnPurchasingComplete != null) OnPurchasingComplete(args.purchasedProduct.definition.id.Replace(Application.identifier, String.Empty));
-        _isRequesting = false;
+        // The store keeps the first listener across scene loads; the current UnityIap takes the answer.
+        if (Instance.OnPurchasingComplete != null) Instance.OnPurchasingComplete(args.purchasedProduct.definition.id.Replace(Application.identifier, String.Empty));
+        Instance._isRequesting = false;
         // Return a flag indicating whether this product has completely been received, or if the application needs 
         // to be reminded of this purchase at next app launch. Is useful when saving purchased products to the cloud, 
         // and when that save is delayed.
@@ -142,6 +149,6 @@ public class UnityIap : MonoBehaviour, IStoreListener {
         // A product purchase attempt did not succeed. Check failureReason for more detail. Consider sharing 
         // this reason with the user to guide their troubleshooting actions.
         Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));
-        _isRequesting = false;
+        Instance._isRequesting = false;
     }
 }

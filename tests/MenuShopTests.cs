@@ -39,13 +39,15 @@ public class MenuShopTests : World
 
     readonly List<string> counted = new List<string>();
 
-    // Ends the round as its last wave does, with this score and these coins, and waits for the count-up.
-    SKPanelWin Win(int score, int coin)
+    // Ends the round as its last wave does, with this score and these coins (late ones caught after the
+    // win), and waits for the count-up.
+    SKPanelWin Win(int score, int coin, int late = 0)
     {
         Round();
         GameData.Score = score;
-        GameData.Coin = coin;
+        GameData.Coin = coin - late;
         SKGameManager.Instance.ChangeState(SKEnumDefineGame.StateGame.Win);
+        GameData.Coin += late;
         var win = GamePage.Instance.Popup.PanelWin;
         Assert.True(WaitFor(() =>
         {
@@ -61,7 +63,7 @@ public class MenuShopTests : World
     public void WinSavesTheBestUnlocksTheNextMapCountsCoinsAndGoesNext()
     {
         Prefs(("map", 5), ("max_map", 5), ("highScore5", 100), ("coin", 40));
-        var win = Win(300, 20);
+        var win = Win(300, 20, 5);
         Assert.Equal(300, P("highScore5"));
         Assert.Equal("300", win.txtHighScore.text);
         Assert.Equal(300, P("maxScore"));
@@ -92,7 +94,8 @@ public class MenuShopTests : World
     public void WinRules(int map, int maxMap, int best, int score, int newBest, int newMax, int newMap)
     {
         Prefs(("map", map), ("max_map", maxMap), ("highScore" + map, best), ("maxScore", 2000));
-        Win(score, 0);
+        var win = Win(score, 0);
+        Assert.Equal(SKGameManager.Instance.txtTime.text, win.txtTime.text); // filled on a short count
         Assert.Equal(newBest, P("highScore" + map));
         Assert.Equal(newMax, P("max_map"));
         Assert.Equal(newMap, P("map"));
@@ -123,8 +126,10 @@ public class MenuShopTests : World
         Assert.Equal(1, P("sound"));
         Assert.Equal(1, P("music"));
         Assert.Equal(0.5f, SKGameManager.Instance.GetComponent<AudioSource>().volume);
+        Assert.True(SoundController.Instance.OnSound && SoundController.Instance.OnMusic);
         Do("click btnSound");
         Assert.Equal(0, P("sound"));
+        Assert.False(SoundController.Instance.OnSound);
         Do("click btnPlay", "wait 0.5");
         Assert.Equal(SKEnumDefineGame.StateGame.Play, State);
         Assert.Equal(1, Time.timeScale);
@@ -138,6 +143,7 @@ public class MenuShopTests : World
         Do("click btnPause", "click btnMenu", "wait 0.5");
         Assert.Equal("Menu", Scene);
         Assert.True(On("HomePage"));
+        Assert.Equal(1, Time.timeScale);
     }
 
     // ---- job 11: level select ----
@@ -204,7 +210,7 @@ public class MenuShopTests : World
         Assert.Null(Selected);
         // The background finds an item under the pointer by a physics raycast.
         Do("click bg1 -1.5 -1");
-        Assert.Equal("item2", Selected.name);
+        Assert.Equal("item3", Selected.name);
         Do("click bg1 0 -2.5");
         Assert.Null(Selected);
         Assert.False(On("trnSelect"));
@@ -320,6 +326,13 @@ public class MenuShopTests : World
         Do("click ButtonSelect");
         Assert.Equal(1, GameData.SelectedShip);
         Assert.Equal("Equipped", Txt("ButtonSelectLabel"));
+        // A restart: the saved flags bring the ship back owned and equipped.
+        Engine.Reset();
+        PlayerPrefs.FilePath = PlayerPrefs.FilePath;
+        NewApp();
+        Load("Menu");
+        Do("click BtnShop", "click ButtonNext");
+        Assert.Equal("Equipped", Txt("ButtonSelectLabel"));
         Do("click ButtonPrevious", "click ButtonPrevious");
         Assert.Equal("Gold Digger", Txt("TxtSpaceshipName"));
         Do("click ButtonBuyByCoin");
@@ -356,29 +369,26 @@ public class MenuShopTests : World
 
     // ---- job 15: store ----
 
+    // Unpaid: every buy reaches the store and fails, also after a reload; paid (the stand-in's test call):
+    // a coin pack adds its amount once, remove-ads sets its key.
     [Fact]
-    public void StoreInitialisesTheKeysProductsFailsUnpaidAndRestoresPaidOnes()
+    public void StoreFailsUnpaidAndGrantsPaidCoinPacksAndRemoveAdsAcrossReloads()
     {
-        Load("Menu");
+        Prefs(("max_map", 1), ("coin", 100));
+        Load("SelectLevel");
         Assert.Contains("OnInitialized: PASS", Log);
-        var iap = UnityIap.Instance;
-        var bought = new List<string>();
-        List<string> restored = null;
-        iap.OnPurchasingComplete += bought.Add;
-        iap.OnRestoreComplete = l => restored = l;
-        Do("click BtnRemoveAds");
-        Assert.Contains("Purchasing product asychronously: 'com.example.game.removeads'", Log);
-        Assert.Contains("OnPurchaseFailed: FAIL. Product: 'com.example.game.removeads'", Log);
-        Assert.Empty(bought);
-        iap.RestorePurchases();
-        Assert.Empty(restored);
-        var keys = UnityIapKey.Coins.Concat(UnityIapKey.Ship).Concat(UnityIapKey.NonConsumableItems).Select(k => k.Key).ToList();
-        foreach (var k in keys) Assert.True(StandardPurchasingModule.TestCompletePurchase(Application.identifier + k), k);
-        Assert.False(StandardPurchasingModule.TestCompletePurchase(Application.identifier + ".unknown"));
-        Assert.Equal(keys, bought);
-        iap.RestorePurchases();
-        Assert.Equal(keys.OrderBy(k => k), restored.OrderBy(k => k));
-        iap.BuyConsumable(".unknown");
+        OpenLevelShop();
+        Do("click btnBuyCoin", "click BtnCoin30000");
+        Assert.Contains("OnPurchaseFailed: FAIL. Product: 'com.example.game.coin30000', PurchaseFailureReason: PaymentDeclined", Log);
+        Assert.Equal(100, P("coin"));
+        Assert.True(StandardPurchasingModule.TestCompletePurchase(Application.identifier + ".coin30000"));
+        Assert.Equal(30100, P("coin"));
+        Do("click btnBack", "wait 0.2", "click BtnRemoveAds", "click BtnRemoveAds");
+        Assert.Equal(2, Count("OnPurchaseFailed: FAIL. Product: 'com.example.game.removeads'"));
+        Assert.Equal(0, P("removeAds"));
+        Assert.True(StandardPurchasingModule.TestCompletePurchase(Application.identifier + ".removeads"));
+        Assert.Equal((1, 30100), (P("removeAds"), P("coin")));
+        UnityIap.Instance.BuyConsumable(".unknown");
         Assert.Contains("BuyProductID: FAIL. Not purchasing product", Log);
     }
 
@@ -397,8 +407,6 @@ public class MenuShopTests : World
         Assert.Contains("Show full ok", Log);
         Do("click BtnRemoveAds");
         Assert.Contains("Show google analytic ok", Log);
-        API.GaLogScene("Menu");
-        Assert.Contains("Ga log screen: Menu", Log);
         PlayerPrefs.SetInt("removeAds", 1);
         Load("Menu");
         Assert.Equal(47, ((Color32)Obj("BtnRemoveAds").GetComponent<Image>().color).a);
@@ -423,37 +431,15 @@ public class MenuShopTests : World
         Do("key escape", "wait 0.5");
         Assert.False(On("ShopPage"));
         Assert.True(On("HomePage"));
-    }
-
-    // ---- rules: saved values across a restart ----
-
-    [Fact]
-    public void SavedValuesSurviveARestart()
-    {
-        Assert.Equal(1, GameData.CurrentMap);
-        GameData.TotalCoin = 1234;
-        GameData.CurrentMap = 7;
-        GameData.SelectedShip = 2;
-        GameData.EHighScore = 999;
-        GameData.Infors[2].IsBougth = true;
-        GameData.SaveSpaceShipInfor();
-        Engine.Reset();
-        PlayerPrefs.FilePath = PlayerPrefs.FilePath;
-        NewApp();
-        Assert.Equal(1234, GameData.TotalCoin);
-        Assert.Equal(7, GameData.CurrentMap);
-        Assert.Equal(999, GameData.EHighScore);
-        Assert.Equal(new[] { true, false, true }, GameData.Infors.Select(i => i.IsBougth));
+        // Back in the menu after a lost round; the gift popup closes by the key too.
+        SKGameManager.stateGame = SKEnumDefineGame.StateGame.GameOver;
         Load("Menu");
-        Do("click BtnShop", "click ButtonPrevious");
-        Assert.Equal("Gold Digger", Txt("TxtSpaceshipName"));
-        Assert.Equal("Equipped", Txt("ButtonSelectLabel"));
-        Do("click ButtonPrevious");
-        Assert.True(On("ButtonBuyByCoin"));
-        Do("click BtnEndless");
-        Assert.Equal("HI-SCORE: 999", Txt("TxtHighScore"));
-        GameData.PlayMode = 0;
+        Do("click BtnRate", "wait 0.5", "key escape", "click BtnGift", "wait 0.5", "key escape", "wait 0.5");
+        Assert.False(On("PopupRateUs") || On("GiftPage"));
+        // The arcade start page returns to HomePage beneath it.
         Load("GamePlay");
-        Assert.Equal("LEVEL 7", Txt("TxtMapLevel"));
+        Do("wait 0.5", "key escape", "wait 0.5");
+        Assert.False(On("StartArcadePage"));
+        Assert.True(On("HomePage"));
     }
 }

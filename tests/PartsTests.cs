@@ -51,6 +51,8 @@ public class PartsTests : World
     [Fact]
     public void SoundPoolsEffectsGrowsWhenBusyAndStops()
     {
+        PlayerPrefs.SetInt("sound", 1); // saved on by the pause panel before this start
+        PlayerPrefs.SetInt("music", 1);
         Load("Menu");
         var s = SoundController.Instance;
         SoundController.StopAll();
@@ -74,12 +76,13 @@ public class PartsTests : World
         Assert.Single(s.Spawns, a => a.isPlaying);
         // sound and music off: nothing starts
         SoundController.StopAll();
-        s.OnSound = s.OnMusic = false;
+        PlayerPrefs.SetInt("sound", 0);
+        PlayerPrefs.SetInt("music", 0);
         SoundController.PlaySoundEffect(clip);
         SoundController.PlayBackgroundSound(clip);
         Assert.Empty(s.Spawns);
         Assert.False(s.BackgroundSound.isPlaying);
-        s.OnMusic = true;
+        PlayerPrefs.SetInt("music", 1);
         SoundController.PlayBackgroundSound(clip);
         Assert.True(s.BackgroundSound.isPlaying);
         SoundController.StopAll();
@@ -98,6 +101,8 @@ public class PartsTests : World
         SKGameManager.Instance.SetScore(10);
         Assert.Equal("reached0", img.sprite.name);
         Assert.Equal(Vector3.one, t.transform.localScale);
+        Do("show");
+        Assert.Contains("draw TargetText", Log);
         Wait(3.5f);
         Assert.Equal(Vector3.zero, t.transform.localScale);
         SKGameManager.Instance.SetScore(4000);
@@ -182,7 +187,7 @@ public class PartsTests : World
         Scenes.Go("Body", p.transform, typeof(RectTransform));
         Scenes.Fill(p, p.transform);
         p.panelMoreCoin = Scenes.Go("panelMoreCoin", p.transform, typeof(RectTransform));
-        p.panelShop = Scenes.PanelShop(ui).Off();
+        p.panelShop = Scenes.PanelShop(ui, UnityIap.Instance).Off();
         Engine.Frame();
         PlayerPrefs.SetInt("coin", 499);
         p.Show(500);

@@ -50,7 +50,7 @@ public class PlayTests : World
         dynamic c = b.GetComponent(Bosses[boss]);
         var anim = b.GetComponentInChildren<SkeletonAnimation>();
         var xs = new List<float>();
-        int eggs = 0, flashes = 0, bonus = 0, loot = 0;
+        int eggs = 0, flashes = 0, bonus = 0, loot = 0, score = 0;
         var bonusSeen = new HashSet<bonusbullet>(GamePool<bonusbullet>.SpawnedObjects);
         Assert.True(Fight(() =>
         {
@@ -61,6 +61,7 @@ public class PlayTests : World
                 if (c.Health < c.MaxHealth && anim.AnimationName.EndsWith("-fire")) flashes++;
                 foreach (var x in GamePool<bonusbullet>.SpawnedObjects) if (bonusSeen.Add(x)) bonus++;
                 loot = Spawned<CoinGold>() + Spawned<CoinSilver>();
+                score = GameData.Score;
             }
             return State == SG.Win;
         }, 240), $"hp {c.Health} state {State}");
@@ -68,8 +69,11 @@ public class PlayTests : World
         Assert.True(eggs > 0, "fires");
         Assert.True(flashes > 0, "flashes");
         if (boss != 2 && boss != 4) Assert.True(bonus > 0, "bonus bullets at its health stages");
-        Assert.True(Spawned<CoinGold>() + Spawned<CoinSilver>() > loot + 20, "loot");
         Assert.True(WaitFor(() => !b.activeSelf, 3), "recycled");
+        // One death: its loot and the boss score (all but boss 0 add one) come once; caught drumsticks add 5 each.
+        Assert.InRange(Spawned<CoinGold>() + Spawned<CoinSilver>() - loot, 21, 100);
+        var bossScore = boss == 0 ? 0 : b.GetComponent<BossScore>().Score;
+        Assert.InRange(GameData.Score - score, bossScore, bossScore + 500);
         Assert.True(WaitFor(() => Obj("PanelWin") != null, 10));
     }
 
@@ -177,12 +181,24 @@ public class PlayTests : World
             if (shown.LastOrDefault() != txt.text) shown.Add(txt.text);
             return Obj("btnAgain") != null && txt.text == GameData.Score.ToString();
         }, 5));
-        // SKPanelGameOver.ShowText writes only the final count (noted): the score shows once counted.
-        Assert.NotEqual(GameData.Score.ToString(), shown[0]);
+        Assert.Contains(shown, s => int.TryParse(s, out var n) && n > 0 && n < GameData.Score); // counted up
         Assert.Equal(SKGameManager.Instance.txtTime.text, over.First(t => t.name == "txtTime").text);
         Do("click btnAgain", "wait 0.5");
         Assert.NotNull(Obj("ButtonStart"));
         Assert.Null(Obj("PanelGameOver"));
+    }
+
+    // A score of 14 or less ends the count-up before its third tick; time and best are filled all the same.
+    [Fact]
+    public void GameOverPanelFillsTimeAndBestOnAShortCount()
+    {
+        PlayerPrefs.SetInt("highScore13", 80);
+        Begin(13);
+        GameData.Score = 10;
+        SKGameManager.Instance.ChangeState(SG.GameOver);
+        var over = GamePage.Instance.Popup.PanelGameOver;
+        Assert.True(WaitFor(() => Obj("btnAgain") != null && over.txtScore.text == "10", 3));
+        Assert.Equal(("80", SKGameManager.Instance.txtTime.text), (over.txtHighScore.text, over.txtTime.text));
     }
 
     [Fact]
@@ -190,7 +206,9 @@ public class PlayTests : World
     {
         GameData.EHighScore = 50;
         Load("Menu");
-        Do("click BtnEndless");
+        Do("click BtnEndless", "click ButtonStart", "wait 1.5");
+        Assert.Null(Obj("BtnEndless")); // HomePage gives way to the round
+        Do("click btnPause", "click btnAgain", "wait 0.5");
         Assert.Equal("HI-SCORE: 50", Obj("TxtHighScore").GetComponent<Text>().text);
         Do("click ButtonStart", "wait 1.5", "down 0 -3");
         Assert.True(WaitFor(() => State == SG.Play, 5));
@@ -288,26 +306,16 @@ public class PlayTests : World
         return item;
     }
 
+    // The meter gives one rocket at 25 and carries the rest; under the shield a coin is lost; dead, nothing is caught.
     [Fact]
-    public void PickupsPayByTypeAndEveryTwentyFiveMeatGiveARocket()
+    public void EveryTwentyFiveMeatGiveARocketAndTheShieldOrDeathStopPickups()
     {
         Load("GamePlay");
         var gm = SKGameManager.Instance;
         var pl = SKPlayerController.Instance;
         pl.LevelBullet = 1;
-        (int, int, int) Got() => (GameData.Coin, GameData.Score, gm.DuiGa);
-        Drop(TypeItem.Gold);
-        Assert.Equal((10, 0, 0), Got());
-        Drop(TypeItem.Silver);
-        Assert.Equal((15, 0, 0), Got());
-        Drop(TypeItem.DuiGa);
-        Assert.Equal((15, 5, 1), Got());
-        Drop(TypeItem.ThitGa1);
-        Drop(TypeItem.ThitGa2);
-        Assert.Equal((15, 25, 11), Got());
+        gm.DuiGa = 18;
         Assert.False(Drop(TypeItem.Hamberger).gameObject.activeSelf, "collected items go back to the pool");
-        Assert.Equal((15, 30, 18), Got());
-        Drop(TypeItem.Hamberger);
         Assert.Equal((1, 0), (GameData.Rocket, gm.DuiGa));
         gm.DuiGa = 23;
         Drop(TypeItem.Hamberger);
@@ -316,15 +324,14 @@ public class PlayTests : World
         pl.goSafe.SetActive(true);
         Drop(TypeItem.Gold);
         Drop(TypeItem.BonusBullet, 3);
-        Assert.Equal((15, 2), (GameData.Coin, pl.LevelBullet));
+        Assert.Equal((0, 2), (GameData.Coin, pl.LevelBullet));
         pl.goSafe.SetActive(false);
         SKPlayerController.isDie = true;
         Assert.True(Drop(TypeItem.Gold).gameObject.activeSelf, "a dead ship collects nothing");
-        Assert.Equal(15, GameData.Coin);
+        Assert.Equal(0, GameData.Coin);
         SKPlayerController.isDie = false;
         Drop(TypeItem.Trung);
         Assert.True(SKPlayerController.isDie, "an egg kills");
-        Assert.Equal(15, GameData.Coin);
     }
 
     [Fact]

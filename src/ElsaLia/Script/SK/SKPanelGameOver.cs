@@ -111,9 +111,9 @@ namespace ElsaLia.Script.SK
         private void ShowText()
         {
             ++count;
-            // Time and best score are filled on the third tick. A final score of 14 or less ends
-            // the count before that, so they are not set here.
-            if (count == 3)
+            // Time and best score are filled on the third tick, or on the last one when a final
+            // score of 14 or less ends the count sooner.
+            if (count == 3 || SKGameManager.Instance.Score <= score + 7)
             {
                 txtTime.text = SKGameManager.Instance.txtTime.text;
                 txtHighScore.text = PlayerPrefs.GetInt("highScore" + PlayerPrefs.GetInt("map")) + string.Empty;

@@ -36,6 +36,7 @@ namespace ElsaLia.Script.SK
                 {
                     this.btnMenu.GetComponent<AudioSource>().Play();
                 }
+                Time.timeScale = 1;
                 SceneManager.LoadScene("Menu");
             });
             btnAgain.onClick.AddListener(delegate ()

@@ -98,6 +98,8 @@ namespace ElsaLia.Script.SK
             this.highScore = PlayerPrefs.GetInt("highScore" + PlayerPrefs.GetInt("map"));
             this.txtScore.text = SKGameManager.Instance.Score + string.Empty;
             totalCoin = GameData.Coin;
+            // Coins collected this match go into the lasting total.
+            GameData.TotalCoin += GameData.Coin;
             // Only a strictly higher total replaces the stored best; a tie leaves it unchanged.
             if (highScore < SKGameManager.Instance.Score + bonus)
             {
@@ -141,7 +143,8 @@ namespace ElsaLia.Script.SK
         private void ShowText()
         {
             ++count;
-            if (count == 3)
+            // Filled on the third tick, or on the last one when the count ends sooner.
+            if (count == 3 || totalCoin <= coin + 6)
             {
                 txtTime.text = SKGameManager.Instance.txtTime.text;
             }
