@@ -1,17 +1,6 @@
 /// <summary>
-/// The gift popup; it closes by the back key while shown.
+/// The gift popup; PopupRateUs2's ShowPage/HidePage register it with the back key while shown.
 /// </summary>
-public class GiftPage : PageBase
+public class GiftPage : PopupRateUs2
 {
-    public override void ShowPage()
-    {
-        BackButtonController.AddBack(GetComponent<BackButtonEvent>());
-        base.ShowPage();
-    }
-
-    public override void HidePage()
-    {
-        BackButtonController.RemoveBack(GetComponent<BackButtonEvent>());
-        base.HidePage();
-    }
 }
