@@ -12,7 +12,7 @@ public class SoundController : MonoBehaviour
 
     // kiem tra am thanh
     // They follow the saved settings that the pause panel's switches write.
-    public bool OnSound { get { return PlayerPrefs.GetInt(GameTag.Sound) == 1; } set { PlayerPrefs.SetInt(GameTag.Sound, value ? 1 : 0); } }
+    public bool OnSound { get { return GameSetting.IsSound; } set { PlayerPrefs.SetInt(GameTag.Sound, value ? 1 : 0); } }
     public bool OnMusic { get { return PlayerPrefs.GetInt(GameTag.music) == 1; } set { PlayerPrefs.SetInt(GameTag.music, value ? 1 : 0); } }
 
     // doi tuong sound cua background

@@ -99,7 +99,7 @@ namespace ElsaLia.Script.SK
             this.txtScore.text = SKGameManager.Instance.Score + string.Empty;
             totalCoin = GameData.Coin;
             // Coins collected this match go into the lasting total.
-            GameData.TotalCoin += GameData.Coin;
+            GameData.TotalCoin += totalCoin;
             // Only a strictly higher total replaces the stored best; a tie leaves it unchanged.
             if (highScore < SKGameManager.Instance.Score + bonus)
             {
