@@ -77,14 +77,14 @@ public class PageBase : MonoBehaviour {
     }
 
     /// <summary>
-    /// Paints currentTab as on and nextTab as off, then makes currentTab refer to nextTab.
+    /// Paints currentTab as off and nextTab as on, then makes currentTab refer to nextTab.
     /// </summary>
     public void ChangeTab(ref GameObject currentTab, ref GameObject nextTab) {
-        currentTab.GetComponent<Image>().sprite = PageManager.Instance.ImgTabOn;
-        nextTab.GetComponent<Image>().sprite    = PageManager.Instance.ImgTabOff;
+        currentTab.GetComponent<Image>().sprite = PageManager.Instance.ImgTabOff;
+        nextTab.GetComponent<Image>().sprite    = PageManager.Instance.ImgTabOn;
 
-        currentTab.transform.GetChild(0).GetComponent<Text>().color = PageManager.Instance.ColorTabOn;
-        nextTab.transform.GetChild(0).GetComponent<Text>().color    = PageManager.Instance.ColorTabOff;
+        currentTab.transform.GetChild(0).GetComponent<Text>().color = PageManager.Instance.ColorTabOff;
+        nextTab.transform.GetChild(0).GetComponent<Text>().color    = PageManager.Instance.ColorTabOn;
 
         currentTab = nextTab;
     }

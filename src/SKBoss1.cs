@@ -57,6 +57,7 @@ public class SKBoss1 : GamePool<SKBoss1> {
 		});
 	}
 	void OnHit(float prDame){
+		if (isDie) return;
 		PlayHitAnimation();
 		// Clamped at zero so the bar never goes negative and ShotControl's Health == 0 check
 		// holds.

@@ -63,6 +63,7 @@ public class SKBoss3 : GamePool<SKBoss3> {
         _isRunning = false;
     }
     void OnHit(float prDame){
+		if (isDie) return;
         PlayHitAnimation();
 		// Clamped at zero so the bar scale stays in 0 to 1 and ShotControl stops firing.
 		if(Health - prDame < 0){

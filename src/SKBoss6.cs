@@ -98,6 +98,7 @@ public class SKBoss6 : GamePool<SKBoss6>
 
     private void OnHit(float prDame)
     {
+        if (isDie) return;
         PlayHitAnimation();
         // Clamping keeps Health at 0 or above, so the bar scale stays in [0, 1]. With 5 health and
         // 8 damage, health becomes 0 and the scale becomes 0.

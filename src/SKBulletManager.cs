@@ -98,7 +98,7 @@ public class SKBulletManager : MonoBehaviour
     void SpawnBullet1()
     {
         _tempBullet = BulletPrefab.Spawn();
-        _tempAngle.z = 0;
+        _tempAngle = Vector3.zero;
         _tempPosition.x = 0;
         // The centre bullet grows with the count. Count 3 gives a scale of 0.8 + 0.3 = 1.1.
         _tempScale = Vector3.one * 0.8f + CurrNumBullet * 0.1f * Vector3.one;
@@ -133,9 +133,8 @@ public class SKBulletManager : MonoBehaviour
     {
         var Step = 0.1f;
 
-        // Only z is reset here. The x written by the 4 and 5 cases carries over into later
-        // volleys, including the centre bullet.
-        _tempAngle.z = 0;
+        // The x written by the 4 and 5 cases is reset too, so it tilts no later volley.
+        _tempAngle = Vector3.zero;
         switch (CurrNumBullet)
         {
             case 1:
@@ -225,7 +224,7 @@ public class SKBulletManager : MonoBehaviour
     {
         var Step = 0.1f;
 
-        _tempAngle.z = 0;
+        _tempAngle = Vector3.zero;
         switch (CurrNumBullet)
         {
             case 1:

@@ -260,7 +260,7 @@ public class SKChicken : MonoBehaviour
         {
             string stateNormal = "animation";
             // This restarts the hit bounce so rapid hits do not stack offsets.
-            skAni.DOKill();
+            skAni.transform.DOKill();
             skAni.transform.DOLocalMoveY(0.15f, 0.2f).OnComplete(() =>
             {
                 skAni.transform.DOLocalMoveY(0f, 0.2f);

@@ -94,6 +94,7 @@ public class SKGameManager : MonoBehaviour
 
     internal void ChangeState(StateGame state)
     {
+        var last = stateGame;
         stateGame = state;
         switch (state)
         {
@@ -102,14 +103,14 @@ public class SKGameManager : MonoBehaviour
                 GamePage.Instance.Popup.ShowPause();
                 break;
             case StateGame.Win:
-                if (stateGame == StateGame.GameOver) return;
+                if (last == StateGame.GameOver) { stateGame = last; return; }
                 // Normal speed is restored so the waits and the move in ShowWin play at real pace.
                 Time.timeScale = 1;
                 PageManager.Instance.ArcadeMapPage.OpenLevel(GameData.CurrentMap);
                 StartCoroutine(ShowWin());
                 break;
             case StateGame.GameOver:
-                if (stateGame == StateGame.Win) return;
+                if (last == StateGame.Win) { stateGame = last; return; }
                 GameData.TotalCoin += GameData.Coin;
                 GamePage.Instance.Popup.ShowGameover();
                 break;

@@ -74,7 +74,7 @@ public class SKItem : MonoBehaviour
                 // id 0 flies down-right and any other id down-left; (1,-2) normalized is about
                 // (0.45,-0.89).
                 arrow = new Vector3(id == 0 ? 1 : -1, -2).normalized;
-                transform.eulerAngles = new Vector3(0, 0, Mathf.Atan2(transform.position.y - arrow.y, transform.position.x - arrow.x) * Mathf.Rad2Deg - 90);
+                transform.eulerAngles = new Vector3(0, 0, Mathf.Atan2(-arrow.y, -arrow.x) * Mathf.Rad2Deg - 90);
                 this.speed = 4;
                 break;
             default:
@@ -93,7 +93,7 @@ public class SKItem : MonoBehaviour
     {
         // BulletSpace items are not moved here.
         if (typeItem != TypeItem.BulletSpace)
-            transform.Translate(arrow * Time.deltaTime * speed);
+            transform.Translate(arrow * Time.deltaTime * speed, Space.World);
     }
 
     public void RemoveAffterSomeSecond()

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 
@@ -21,7 +22,7 @@ public class SKLoadMap : MonoBehaviour
     private List<InfoMap> listInfoMap;
     internal static int idBoss;
     internal static InfoMap infoMap;
-    private Coroutine run;
+    private Coroutine run, check;
 
     private void Awake()
     {
@@ -194,8 +195,8 @@ public class SKLoadMap : MonoBehaviour
 
     internal void CheckWave()
     {
-        StopCoroutine(CheckTurn());
-        StartCoroutine(CheckTurn());
+        if (check != null) StopCoroutine(check);
+        check = StartCoroutine(CheckTurn());
     }
 
     internal List<GameObject> GetListEnemy()
@@ -256,13 +257,12 @@ public class SKLoadMap : MonoBehaviour
     {
         // Random.Range on ints excludes its upper bound, hence the +1 so that Bonus[1] itself can
         // be picked. Indices are drawn with repeats allowed, so two picks can land on the same
-        // enemy. They lie in 0..total-1, while the spawn counter starts at 1, so index 0 never
-        // matches any spawn.
+        // enemy. They lie in 1..total, as the spawn counter starts at 1.
         var count = Random.Range(infoMap.Bonus[0], infoMap.Bonus[1] + 1);
         var arr = new int[count];
         for (var i = 0; i < count; i++)
         {
-            var index = Random.Range(0, total);
+            var index = Random.Range(1, total + 1);
             arr[i] = index;
         }
 
@@ -636,7 +636,7 @@ public class SKLoadMap : MonoBehaviour
             {
                 if (arrWave[i].StartsWith("#")) continue;
                 if (arrWave[i].StartsWith("distance="))
-                    distance = float.Parse(arrWave[i].Replace("distance=", string.Empty).Trim());
+                    distance = float.Parse(arrWave[i].Replace("distance=", string.Empty).Trim(), CultureInfo.InvariantCulture);
                 else if (arrWave[i].StartsWith("thienthach="))
                     idThienThach = int.Parse(arrWave[i].Replace("thienthach=", string.Empty).Trim());
                 else if (arrWave[i].StartsWith("boss="))
@@ -651,8 +651,8 @@ public class SKLoadMap : MonoBehaviour
                         .Split('[');
                     posSafe.Clear();
                     for (var j = 0; j < arrSafe.Length; j++)
-                        posSafe.Add(new Vector3(float.Parse(arrSafe[j].Split(',')[0]),
-                            float.Parse(arrSafe[j].Split(',')[1])));
+                        posSafe.Add(new Vector3(float.Parse(arrSafe[j].Split(',')[0], CultureInfo.InvariantCulture),
+                            float.Parse(arrSafe[j].Split(',')[1], CultureInfo.InvariantCulture)));
                 }
                 else if (arrWave[i].StartsWith("unsafe="))
                 {
@@ -660,8 +660,8 @@ public class SKLoadMap : MonoBehaviour
                         .Split('[');
                     posUnSafe.Clear();
                     for (var j = 0; j < arrSafe.Length; j++)
-                        posUnSafe.Add(new Vector3(float.Parse(arrSafe[j].Split(',')[0]),
-                            float.Parse(arrSafe[j].Split(',')[1])));
+                        posUnSafe.Add(new Vector3(float.Parse(arrSafe[j].Split(',')[0], CultureInfo.InvariantCulture),
+                            float.Parse(arrSafe[j].Split(',')[1], CultureInfo.InvariantCulture)));
                 }
                 else if (arrWave[i].StartsWith("bonus="))
                 {
@@ -671,15 +671,15 @@ public class SKLoadMap : MonoBehaviour
                     for (var j = 0; j < arrBonus.Length; j++) listBonus.Add(int.Parse(arrBonus[j]));
                 }
                 else if (arrWave[i].StartsWith("time="))
-                    time = float.Parse(arrWave[i].Replace("time=", string.Empty).Trim());
+                    time = float.Parse(arrWave[i].Replace("time=", string.Empty).Trim(), CultureInfo.InvariantCulture);
                 else if (arrWave[i].StartsWith("speed="))
-                    speed = float.Parse(arrWave[i].Replace("speed=", string.Empty).Trim());
+                    speed = float.Parse(arrWave[i].Replace("speed=", string.Empty).Trim(), CultureInfo.InvariantCulture);
                 else if (arrWave[i].StartsWith("rotation="))
                     rotation = arrWave[i].Replace("rotation=", string.Empty).Trim() == "true";
                 else if (arrWave[i].StartsWith("start="))
                 {
                     var start = arrWave[i].Replace("start=", string.Empty).Trim().Split(',');
-                    posStart = new Vector2(float.Parse(start[0]), float.Parse(start[1]));
+                    posStart = new Vector2(float.Parse(start[0], CultureInfo.InvariantCulture), float.Parse(start[1], CultureInfo.InvariantCulture));
                 }
                 else if (arrWave[i].StartsWith("type="))
                     typeSort = int.Parse(arrWave[i].Replace("type=", string.Empty).Trim());
@@ -715,8 +715,8 @@ public class SKLoadMap : MonoBehaviour
                         // on width / 2.
                         if (width < info.dx) width = info.dx;
                         info.dy = int.Parse(arrInfo[3]);
-                        info.Delay = float.Parse(arrInfo[4]);
-                        info.Speed = float.Parse(arrInfo[5]);
+                        info.Delay = float.Parse(arrInfo[4], CultureInfo.InvariantCulture);
+                        info.Speed = float.Parse(arrInfo[5], CultureInfo.InvariantCulture);
                         // Only the value 1 means right. Any other number, including 0, becomes -1,
                         // so Arrow is always ±1 and can be used as a sign multiplier in MovePath0.
                         info.Arrow = int.Parse(arrInfo[6]) == 1 ? 1 : -1;

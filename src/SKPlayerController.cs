@@ -186,7 +186,7 @@ public class SKPlayerController : MonoBehaviour
             {
                 // Picks at random among the nearest one to three targets, so shots spread over up
                 // to three enemies instead of always hitting the closest.
-                int index = test.Count > 3 ? 3 : test.Count > 2 ? 2 : 1;
+                int index = test.Count > 3 ? 3 : test.Count;
                 return test[Random.Range(0, index)].gameObject;
             }
         }
@@ -361,6 +361,7 @@ public class SKPlayerController : MonoBehaviour
                 // does not jump.
                 if (fingerId != touch.fingerId)
                 {
+                    fingerId = touch.fingerId;
                     OnStartMove(Camera.main.ScreenToWorldPoint(touch.position));
                 }
                 OnMove(Camera.main.ScreenToWorldPoint(touch.position));
@@ -447,7 +448,7 @@ public class SKPlayerController : MonoBehaviour
 
     private IEnumerator CheckState()
     {
-        yield return new WaitUntil(() => isDie = false);
+        yield return new WaitUntil(() => isDie == false);
         if (!GameLoad.Instance.ThienThanchSpawn.GetComponentInChildren<SKThienThach>() && !SKLoadMap.Instance.GetComponentInChildren<SKChicken>())
         {
             SKLoadMap.Instance.CheckWave();

@@ -88,7 +88,8 @@ public class SKThienThach : MonoBehaviour
 
             if (idBonus != -1)
             {
-                SKChickenManager.Instance.InstanceItem(TypeItem.BonusBullet).Init(transform.position, idBonus);
+                var b = SKChickenManager.Instance.InstanceItem(TypeItem.BonusBullet);
+                if (b) b.Init(transform.position, idBonus);
             }
         }
     }

@@ -72,6 +72,9 @@ public class SelectLevelManager : MonoBehaviour
 
     void OnClickButton(Button btn)
     {
+        // One flight at a time: the shrink's OnComplete clears the flag when the shop opens.
+        if (disableButton) return;
+        disableButton = true;
         content.transform.parent.GetComponent<ScrollRect>().enabled = false;
         // The level number is whatever follows the first 8 characters of the button name. A
         // non-numeric rest throws FormatException.

@@ -14,6 +14,10 @@ public class TargetText : MonoBehaviour {
         GameData.OnScoreChanged += Check;
         ImgTrans.localScale = Vector2.zero;
     }
+
+    private void OnDestroy() {
+        GameData.OnScoreChanged -= Check;
+    }
     
     [ContextMenu("ShowText")]
     public void ShowText() {
@@ -43,7 +47,7 @@ public class TargetText : MonoBehaviour {
         Img.SetNativeSize();
         _isRunning = true;
         ImgTrans.anchoredPosition = Vector2.one;
-        ImgTrans.localScale = Vector3.one;
+        ImgTrans.localScale = Vector3.zero;
         ImgTrans.DOAnchorPosY(100, 0.3f).SetUpdate(true);
         ImgTrans.DOScale(Vector3.one, 0.2f).SetEase(Ease.OutBack).SetUpdate(true);
         ImgTrans.DOScale(Vector3.zero, 0.3f).SetDelay(3).OnStepComplete(() => {

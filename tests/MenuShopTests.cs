@@ -158,7 +158,7 @@ public class MenuShopTests : World
         Assert.True(Obj("btnLevel5").GetComponent<Button>().interactable);
         Do("click btnLevel6");
         Assert.Equal(3, P("map"));
-        Do("click btnLevel4");
+        Do("click btnLevel4", "wait 0.3", "click btnLevel2");
         Assert.Equal(4, P("map"));
         Assert.Equal(Obj("btnLevel4").transform.position.x, Obj("phiThuyen").transform.position.x);
         Assert.True(WaitFor(() => On("ShopSelectLevel"), 3));

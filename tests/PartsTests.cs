@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -100,6 +101,7 @@ public class PartsTests : World
         Assert.Equal(Vector3.zero, t.transform.localScale);
         SKGameManager.Instance.SetScore(10);
         Assert.Equal("reached0", img.sprite.name);
+        Wait(0.25f);
         Assert.Equal(Vector3.one, t.transform.localScale);
         Do("show");
         Assert.Contains("draw TargetText", Log);
@@ -107,9 +109,12 @@ public class PartsTests : World
         Assert.Equal(Vector3.zero, t.transform.localScale);
         SKGameManager.Instance.SetScore(4000);
         Assert.Equal("reached1", img.sprite.name);
+        Wait(3.5f);
         Load("GamePlay");
         SKGameManager.Instance.SetScore(5000);
         Assert.Equal("reached2", Find<TargetText>().Img.sprite.name);
+        // The old scene's text is gone and no longer listens.
+        Assert.Equal("reached1", img.sprite.name);
     }
 
     // ---- job 20: pages ----
@@ -134,10 +139,10 @@ public class PartsTests : World
         Do("click ButtonSpaceship");
         Assert.Equal((pm.ImgTabOn, pm.ImgTabOff), (Img(shop.ButtonSpaceship), Img(shop.ButtonBullet)));
         Assert.Equal(pm.ColorTabOff, Obj("ButtonBulletLabel").GetComponent<Text>().color);
-        // ChangeTab paints current on, next off, and moves current to next
+        // ChangeTab paints current off, next on, and moves current to next
         GameObject cur = shop.ButtonBullet.gameObject, next = shop.ButtonSpaceship.gameObject;
         shop.ChangeTab(ref cur, ref next);
-        Assert.Equal((pm.ImgTabOn, pm.ImgTabOff), (Img(shop.ButtonBullet), Img(shop.ButtonSpaceship)));
+        Assert.Equal((pm.ImgTabOff, pm.ImgTabOn), (Img(shop.ButtonBullet), Img(shop.ButtonSpaceship)));
         Assert.Same(shop.ButtonSpaceship.gameObject, cur);
         Do("click ButtonShopClose");
         Assert.True(shop.IsRuning);
@@ -336,6 +341,7 @@ public class PartsTests : World
         try
         {
             List<InfoMap> first = null;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a device whose decimal separator is a comma
             foreach (var nl in new[] { "\n", "\r", "\r\n" })
             {
                 File.WriteAllText(file, TestMap.Replace("\n", nl));

@@ -51,6 +51,7 @@ public class PlayTests : World
         var anim = b.GetComponentInChildren<SkeletonAnimation>();
         var xs = new List<float>();
         int eggs = 0, flashes = 0, bonus = 0, loot = 0, score = 0;
+        int again = -1;
         var bonusSeen = new HashSet<bonusbullet>(GamePool<bonusbullet>.SpawnedObjects);
         Assert.True(Fight(() =>
         {
@@ -63,12 +64,20 @@ public class PlayTests : World
                 loot = Spawned<CoinGold>() + Spawned<CoinSilver>();
                 score = GameData.Score;
             }
+            else if (again < 0)
+            {
+                // a second bullet of the killing step drops nothing more
+                again = Spawned<CoinGold>() + Spawned<CoinSilver>();
+                b.SendMessage("OnHit", 1f);
+                again = Spawned<CoinGold>() + Spawned<CoinSilver>() - again;
+            }
             return State == SG.Win;
         }, 240), $"hp {c.Health} state {State}");
         Assert.True(xs.Max() - xs.Min() > 1, "moves");
         Assert.True(eggs > 0, "fires");
         Assert.True(flashes > 0, "flashes");
         if (boss != 2 && boss != 4) Assert.True(bonus > 0, "bonus bullets at its health stages");
+        Assert.Equal(0, again);
         Assert.True(WaitFor(() => !b.activeSelf, 3), "recycled");
         // One death: its loot and the boss score (all but boss 0 add one) come once; caught drumsticks add 5 each.
         Assert.InRange(Spawned<CoinGold>() + Spawned<CoinSilver>() - loot, 21, 100);
@@ -195,10 +204,17 @@ public class PlayTests : World
         PlayerPrefs.SetInt("highScore13", 80);
         Begin(13);
         GameData.Score = 10;
+        GameData.Coin = 5;
+        var total = GameData.TotalCoin;
         SKGameManager.Instance.ChangeState(SG.GameOver);
         var over = GamePage.Instance.Popup.PanelGameOver;
         Assert.True(WaitFor(() => Obj("btnAgain") != null && over.txtScore.text == "10", 3));
         Assert.Equal(("80", SKGameManager.Instance.txtTime.text), (over.txtHighScore.text, over.txtTime.text));
+        // a win after the game is over changes nothing: no win panel, the coins banked once
+        SKGameManager.Instance.ChangeState(SG.Win);
+        Wait(7);
+        Assert.Equal((SG.GameOver, total + 5), (State, GameData.TotalCoin));
+        Assert.Null(Obj("PanelWin"));
     }
 
     [Fact]
@@ -261,6 +277,9 @@ public class PlayTests : World
             pl.isMaxBullet = true;
             Assert.Equal(fans[id][4], Volley());
             pl.isMaxBullet = false;
+            // the widest volley's tilt is not carried into the next one
+            Volley();
+            Assert.Equal(0f, GamePool<SKBullet>.SpawnedObjects.Last().transform.rotation.x);
         }
         Assert.Equal(new[] { 0.8f, 1f, 1.4f, 0.4f }, new[] { bm.GetDamFollowLevelDam(0, 1), bm.GetDamFollowLevelDam(0, 3), bm.GetDamFollowLevelDam(1, 5), bm.GetDamFollowLevelDam(2, 2) });
         // Craft 0's fan: centre bullet at the full level bonus, each outer pair one level less, 5 degrees apart.
@@ -272,6 +291,7 @@ public class PlayTests : World
         Volley();
         var fan = GamePool<SKBullet>.SpawnedObjects.TakeLast(5).Select(b => (Mathf.Round((b.transform.eulerAngles.z + 180) % 360 - 180), (float)Math.Round(b._damage, 2)));
         Assert.Equal(new[] { (0f, 1.6f), (5f, 1.4f), (-5f, 1.4f), (10f, 1.2f), (-10f, 1.2f) }, fan);
+        Assert.All(GamePool<SKBullet>.SpawnedObjects.TakeLast(5), b => Assert.Equal(0f, b.transform.rotation.x));
         GameData.BulletInfors[0].BulletLevel = 1;
     }
 
@@ -332,6 +352,16 @@ public class PlayTests : World
         SKPlayerController.isDie = false;
         Drop(TypeItem.Trung);
         Assert.True(SKPlayerController.isDie, "an egg kills");
+        // A chicken's diagonal shot flies along its diagonal, turned the same way wherever it starts.
+        var shots = new[] { new Vector3(-2, 3), new Vector3(1, 0) }.Select(p =>
+        {
+            var s = SKChickenManager.Instance.GetItem(TypeItem.BulletChicken9);
+            s.Init(p, 0);
+            return (s, p);
+        }).ToList();
+        Wait(0.5f);
+        Assert.All(shots, x => Assert.True(Vector3.Distance(x.p + new Vector3(1, -2).normalized * 2, x.s.transform.position) < 0.1f));
+        Assert.Equal(shots[0].s.transform.eulerAngles.z, shots[1].s.transform.eulerAngles.z, 3);
     }
 
     [Fact]
@@ -356,7 +386,7 @@ public class PlayTests : World
         SKLoadMap.infoMap = new InfoMap { Bonus = new List<int> { 2, 4, 3 } };
         var picks = Enumerable.Range(0, 200).Select(_ => (int[])init.Invoke(SKLoadMap.Instance, new object[] { 6 })).ToList();
         Assert.Equal(new[] { 2, 3, 4 }, picks.Select(a => a.Length).Distinct().OrderBy(n => n));
-        Assert.Equal(Enumerable.Range(0, 6), picks.SelectMany(a => a).Distinct().OrderBy(n => n));
+        Assert.Equal(Enumerable.Range(1, 6), picks.SelectMany(a => a).Distinct().OrderBy(n => n));
 
         var kinds = Enumerable.Range(0, 60).Select(_ => SKChickenManager.Instance.InstanceItem(TypeItem.Gold, TypeItem.Hamberger).typeItem).Distinct();
         Assert.Equal(new[] { TypeItem.Gold, TypeItem.Hamberger }, kinds.OrderBy(k => k));

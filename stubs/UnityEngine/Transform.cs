@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum Space { World, Self }
+
     // World values compose position, rotation and scale through the parents (full TRS).
     public class Transform : Component, IEnumerable
     {
@@ -30,7 +32,7 @@ namespace UnityEngine
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
-        public void Translate(Vector3 translation) => position += rotation * translation;
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self) => position += relativeTo == Space.World ? translation : rotation * translation;
 
         public void SetParent(Transform parent, bool worldPositionStays = true)
         {
