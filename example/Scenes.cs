@@ -10,7 +10,8 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The scenes, built in code as their scene files would be: objects, components, field values, the
 /// references between them, tags, colliders and the inspector's button listeners. Art and sound are
-/// blank placeholders. Prefabs live under an inactive "Prefabs" root, so only their clones run.
+/// blank placeholders. Prefabs live under an inactive "Prefabs" root, so only their clones run; like prefab
+/// assets, they outlast the scene, so pooled objects kept across loads still find them.
 /// </summary>
 public static partial class Scenes
 {
@@ -106,6 +107,7 @@ public static partial class Scenes
     {
         var g = Go("Prefabs", null);
         g.SetActive(false);
+        Object.DontDestroyOnLoad(g);
         return g.transform;
     }
 

@@ -86,6 +86,23 @@ public class PlayTests : World
         Assert.True(WaitFor(() => Obj("PanelWin") != null, 10));
     }
 
+    // Replayed, the boss comes back from its pool (Start does not run again) and still moves and fires.
+    [Fact]
+    public void ReplayedBossMapBringsBackAMovingFiringBoss()
+    {
+        Begin(5);
+        Assert.True(Hunt(() => State == SG.Win, 240));
+        Assert.True(WaitFor(() => Obj("btnReplay") != null, 12));
+        Do("wait 1.5", "click btnReplay", "wait 1", "click ButtonStart", "wait 1.5", "down 0 -3");
+        GameObject b = null;
+        Assert.True(Hunt(() => (b = Obj("Boss0")) != null, 120));
+        Fight(() => false, 3); // its entry
+        var ps = new List<Vector3>();
+        int eggs = 0;
+        Fight(() => { ps.Add(b.transform.localPosition); eggs = Math.Max(eggs, FindObjectsOfType<UbhBullet>().Length); return ps.Count > 900; }, 20);
+        Assert.True(ps.Max(p => Vector3.Distance(p, ps[0])) > 1 && eggs > 0);
+    }
+
     [Fact]
     public void MeteorsFallTakeHitsScoreOrScatterCoinsAndLeaveAtTheBottom()
     {
