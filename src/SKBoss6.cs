@@ -51,8 +51,8 @@ public class SKBoss6 : GamePool<SKBoss6>
 
     private void Init()
     {
-        Eff.gameObject.SetActive(value: false);
-        skAni.gameObject.SetActive((bool)base.transform);
+        Eff.gameObject.SetActive(false);
+        skAni.gameObject.SetActive(true);
         isDie = false;
     }
 
@@ -70,7 +70,7 @@ public class SKBoss6 : GamePool<SKBoss6>
     {
         // Wanders to x in [-2.5, 2.5], y in [0, 3.5] over 3–6 s after a 2–3 s pause. The
         // OnComplete goes through Attack back to Move, so this loops until DOKill.
-        ShortcutExtensions.DOMove(base.transform, new Vector3(UnityEngine.Random.Range(-2.5f, 2.5f), UnityEngine.Random.Range(0f, 3.5f)), UnityEngine.Random.Range(3f, 6f)).SetDelay(UnityEngine.Random.Range(2f, 3f))
+        transform.DOMove(new Vector3(UnityEngine.Random.Range(-2.5f, 2.5f), UnityEngine.Random.Range(0f, 3.5f)), UnityEngine.Random.Range(3f, 6f)).SetDelay(UnityEngine.Random.Range(2f, 3f))
             .OnComplete(delegate
             {
                 Attack();
@@ -116,19 +116,19 @@ public class SKBoss6 : GamePool<SKBoss6>
             SKGameManager.Instance.DisableItemEnemy();
             SKGameManager.stateGame = StateGame.Win;
             // Drops 80 to 89 loot items, since the int max is exclusive.
-            int num = UnityEngine.Random.Range(80, 90);
-            for (int i = 0; i < num; i++)
+            int prCount = UnityEngine.Random.Range(80, 90);
+            for (int i = 0; i < prCount; i++)
             {
-                SKItem sKItem = SKChickenManager.Instance.InstanceItem(TypeItem.Gold, TypeItem.Silver, TypeItem.ThitGa1, TypeItem.ThitGa2);
-                if ((bool)sKItem)
+                SKItem item = SKChickenManager.Instance.InstanceItem(TypeItem.Gold, TypeItem.Silver, TypeItem.ThitGa1, TypeItem.ThitGa2);
+                if (item)
                 {
-                    sKItem.Init(base.transform.position + new Vector3(UnityEngine.Random.Range(-0.3f, 0.3f), UnityEngine.Random.Range(-0.3f, 0.3f)), -1);
+                    item.Init(transform.position + new Vector3(UnityEngine.Random.Range(-0.3f, 0.3f), UnityEngine.Random.Range(-0.3f, 0.3f)), -1);
                 }
             }
             Health = 0f;
             if (GameSetting.IsSound)
             {
-                (base.GetComponent<AudioSource>() as AudioSource).Play();
+                GetComponent<AudioSource>().Play();
             }
             isDie = true;
             StartCoroutine(SetDie());
@@ -137,7 +137,7 @@ public class SKBoss6 : GamePool<SKBoss6>
 
     private void OnDisable()
     {
-        ShortcutExtensions.DOKill(base.transform);
+        transform.DOKill();
         CancelInvoke("Move");
     }
 
@@ -148,8 +148,8 @@ public class SKBoss6 : GamePool<SKBoss6>
         // Both patterns are stopped, whichever one is active.
         goShotList[0].GetComponent<UbhShotCtrl>().StopAllCoroutines();
         goShotList[1].GetComponent<UbhShotCtrl>().StopAllCoroutines();
-        Eff.gameObject.SetActive(value: true);
-        skAni.gameObject.SetActive(value: false);
+        Eff.gameObject.SetActive(true);
+        skAni.gameObject.SetActive(false);
         Eff.Play();
         // The death effect plays for 2 s before the level is flagged done and the boss returns to
         // the pool.
@@ -187,12 +187,12 @@ public class SKBoss6 : GamePool<SKBoss6>
     {
         // Health 150 of 300 gives 0.5, which is "60%". The id check makes each bonus drop fire
         // only on the first call past its threshold.
-        float num = Health / MaxHealth;
-        if (num > 0.6f)
+        float a = Health / MaxHealth;
+        if (a > 0.6f)
         {
             return "100%";
         }
-        if (num > 0.3f)
+        if (a > 0.3f)
         {
             if (id == -1)
             {
@@ -200,7 +200,7 @@ public class SKBoss6 : GamePool<SKBoss6>
             }
             return "60%";
         }
-        if (num > 0.1f)
+        if (a > 0.1f)
         {
             if (id == 0)
             {
@@ -218,11 +218,11 @@ public class SKBoss6 : GamePool<SKBoss6>
     private void EffHit(int prId)
     {
         // Int range, so the item id is -1 to 4.
-        int prId2 = UnityEngine.Random.Range(-1, 5);
-        SKItem sKItem = SKChickenManager.Instance.InstanceItem(TypeItem.BonusBullet);
-        if ((bool)sKItem)
+        int index = UnityEngine.Random.Range(-1, 5);
+        SKItem item = SKChickenManager.Instance.InstanceItem(TypeItem.BonusBullet);
+        if (item)
         {
-            sKItem.Init(base.transform.position, prId2);
+            item.Init(transform.position, index);
         }
         id = prId;
     }

@@ -15,17 +15,17 @@ public class SKBullet : GamePool<SKBullet>
 
     private void Awake()
     {
-        _spriteRender = base.GetComponent<SpriteRenderer>();
+        _spriteRender = GetComponent<SpriteRenderer>();
     }
 
     internal void Init(float prDamage, float prSpeed, Vector3 offset, Vector3 angle, Vector3 scale)
     {
         // The player's current Id picks both the sprite and the hit-effect colour.
         _idBullet = SKPlayerController.Id;
-        base.transform.localScale = scale;
+        transform.localScale = scale;
         _spriteRender.sprite = SKBulletManager.Instance.SpriteBullets[_idBullet];
-        base.transform.position = SKPlayerController.Instance.arrGun1[0].position + offset;
-        base.transform.localRotation = Quaternion.Euler(angle);
+        transform.position = SKPlayerController.Instance.arrGun1[0].position + offset;
+        transform.localRotation = Quaternion.Euler(angle);
         _damage = prDamage;
         _speed = prSpeed;
     }
@@ -33,9 +33,9 @@ public class SKBullet : GamePool<SKBullet>
     private void Update()
     {
         // Moves along local up, so the rotation from Init sets the direction.
-        base.transform.Translate(Vector3.up * Time.deltaTime * _speed);
+        transform.Translate(Vector3.up * Time.deltaTime * _speed);
         // 81 is 9 squared: recycles outside radius 9 without a square root.
-        if (Vector2.SqrMagnitude(base.transform.position) > 81f)
+        if (Vector2.SqrMagnitude(transform.position) > 81f)
         {
             Recycle();
         }
@@ -53,10 +53,10 @@ public class SKBullet : GamePool<SKBullet>
                 // The collider sits on a child, so OnHit goes to the parent; targets without OnHit
                 // are ignored.
                 other.transform.parent.SendMessage("OnHit", _damage, SendMessageOptions.DontRequireReceiver);
-                Transform transform = GameLoad.Instance.ChickenDieEffect.Spawn().transform;
-                transform.position = base.transform.position;
+                Transform effect = GameLoad.Instance.ChickenDieEffect.Spawn().transform;
+                effect.position = transform.position;
 
-                transform.GetComponent<ParticleSystem>().startColor = GameLoad.Instance.ChickenDieEffectColor[SKPlayerController.Id];
+                effect.GetComponent<ParticleSystem>().startColor = GameLoad.Instance.ChickenDieEffectColor[SKPlayerController.Id];
                 Recycle();
                 break;
         }

@@ -12,7 +12,7 @@ public class SKBulletBoss : MonoBehaviour
     public void Awake()
     {
         // Survives scene loads, so the pool can keep its bullets.
-        Object.DontDestroyOnLoad(base.gameObject);
+        DontDestroyOnLoad(gameObject);
     }
 
     public void Recyle()
@@ -35,7 +35,7 @@ public class SKBulletBoss : MonoBehaviour
     private IEnumerator DisableItem()
     {
         // Restarted on every enable: recycles once it is more than 10 units from the origin.
-        yield return new WaitUntil(() => Vector2.Distance(base.transform.position, Vector2.zero) > 10f);
+        yield return new WaitUntil(() => Vector2.Distance(transform.position, Vector2.zero) > 10f);
         OnRecyle();
     }
 
