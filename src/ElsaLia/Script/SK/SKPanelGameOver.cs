@@ -96,9 +96,9 @@ namespace ElsaLia.Script.SK
             SKPlayerController.Instance.btnRocket.gameObject.SetActive(false);
             Time.timeScale = 1;
             // Reset here so that a later Show, after a continue, counts from zero again.
-            count = (score = 0);
+            count = score = 0;
             per = 0;
-            this.txtHighScore.text = (this.txtScore.text = this.txtTime.text);
+            this.txtHighScore.text = this.txtScore.text = this.txtTime.text;
             InvokeRepeating("BGLoad", 0.0f, 0.1f);
             trns.gameObject.SetActive(false);
             this.gameObject.SetActive(true);

@@ -92,8 +92,8 @@ namespace ElsaLia.Script.SK
         internal void Show()
         {
             // A missing key reads as 0, so both start off.
-            this.sound = (PlayerPrefs.GetInt("sound") == 1);
-            this.music = (PlayerPrefs.GetInt("music") == 1);
+            this.sound = PlayerPrefs.GetInt("sound") == 1;
+            this.music = PlayerPrefs.GetInt("music") == 1;
             this.btnSound.GetComponent<Image>().color = new Color(1, 1, 1, sound.GetHashCode());
             this.btnMusic.GetComponent<Image>().color = new Color(1, 1, 1, music.GetHashCode());
             Time.timeScale = 0;

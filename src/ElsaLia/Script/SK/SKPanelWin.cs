@@ -91,9 +91,9 @@ namespace ElsaLia.Script.SK
             SKGameManager.stateGame = StateGame.Win;
             SKPlayerController.Instance.btnRocket.gameObject.SetActive(false);
             Time.timeScale = 1;
-            trns.localScale = (this.trnsBg.localScale = Vector3.zero);
-            btnReplay.transform.localScale = (btnNext.transform.localScale = (btnHome.transform.localScale = Vector3.zero));
-            this.txtHighScore.text = (this.txtCoin.text = (this.txtTime.text = string.Empty));
+            trns.localScale = this.trnsBg.localScale = Vector3.zero;
+            btnReplay.transform.localScale = btnNext.transform.localScale = btnHome.transform.localScale = Vector3.zero;
+            this.txtHighScore.text = this.txtCoin.text = this.txtTime.text = string.Empty;
             // Read with the map number before the wrap below changes it.
             this.highScore = PlayerPrefs.GetInt("highScore" + PlayerPrefs.GetInt("map"));
             this.txtScore.text = SKGameManager.Instance.Score + string.Empty;
