@@ -24,7 +24,7 @@ public class GameLoad : MonoBehaviour
     public void RemoveAll()
     {
         Pools(true);
-        var ubh = UbhSingletonMonoBehavior<UbhObjectPool>.Instance;
+        var ubh = UbhObjectPool.Instance;
         if (ubh != null)
             for (var i = 0; i < ubh.transform.childCount; i++) ubh.transform.GetChild(i).gameObject.SetActive(false);
     }

@@ -138,33 +138,33 @@ public class SKGameManager : MonoBehaviour
         // Disable can run OnRecyle, which may change SpawnedObjects, so the items are copied first
         // to keep the loop stable.
         List<SKItem> list = new List<SKItem>();
-        for (int i = 0; i < GamePool<Trung>.SpawnedObjects.Count; i++)
+        for (int i = 0; i < Trung.SpawnedObjects.Count; i++)
         {
-            list.Add(GamePool<Trung>.SpawnedObjects[i].GetComponent<SKItem>());
+            list.Add(Trung.SpawnedObjects[i].GetComponent<SKItem>());
         }
         foreach (var item in list)
         {
             item.Disable();
         }
-        GamePool<BulletSpace>.RecycleAll();
-        GamePool<BulletChicken9>.RecycleAll();
-        GamePool<Shit>.RecycleAll();
-        GamePool<bulletBoss2>.RecycleAll();
-        GamePool<bulletBoss3>.RecycleAll();
-        GamePool<bulletBoss4>.RecycleAll();
-        GamePool<bulletBoss5>.RecycleAll();
-        GamePool<bulletBoss6>.RecycleAll();
+        BulletSpace.RecycleAll();
+        BulletChicken9.RecycleAll();
+        Shit.RecycleAll();
+        bulletBoss2.RecycleAll();
+        bulletBoss3.RecycleAll();
+        bulletBoss4.RecycleAll();
+        bulletBoss5.RecycleAll();
+        bulletBoss6.RecycleAll();
         RemoveDanBoss();
     }
 
     public static void RemoveDanBoss()
     {
         // Only on boss waves, every child of the Ubh pool is hidden.
-        if (SKLoadMap.Instance.isWaveBoss() && UbhSingletonMonoBehavior<UbhObjectPool>.Instance != null)
+        if (SKLoadMap.Instance.isWaveBoss() && UbhObjectPool.Instance != null)
         {
-            for (int i = 0; i < UbhSingletonMonoBehavior<UbhObjectPool>.Instance.transform.childCount; i++)
+            for (int i = 0; i < UbhObjectPool.Instance.transform.childCount; i++)
             {
-                var item = UbhSingletonMonoBehavior<UbhObjectPool>.Instance.transform.GetChild(i).gameObject;
+                var item = UbhObjectPool.Instance.transform.GetChild(i).gameObject;
                 item.SetActive(false);
             }
         }
