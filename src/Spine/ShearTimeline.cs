@@ -10,7 +10,7 @@ namespace Spine {
 
 			Bone bone = skeleton.bones.Items[boneIndex];
 
-			if (time >= frames[frames.Length - 3]) { // Time is after last frame.
+			if (time >= frames[frames.Length - ENTRIES]) { // Time is after last frame.
 				bone.shearX += (bone.data.shearX + frames[frames.Length + PREV_X] - bone.shearX) * alpha;
 				bone.shearY += (bone.data.shearY + frames[frames.Length + PREV_Y] - bone.shearY) * alpha;
 				return;
@@ -21,7 +21,7 @@ namespace Spine {
 			float prevX = frames[frameIndex + PREV_X];
 			float prevY = frames[frameIndex + PREV_Y];
 			float frameTime = frames[frameIndex];
-			float percent = GetCurvePercent(frameIndex / 3 - 1,
+			float percent = GetCurvePercent(frameIndex / ENTRIES - 1,
 				1 - (time - frameTime) / (frames[frameIndex + PREV_TIME] - frameTime));
 
 			bone.shearX += (bone.data.shearX + (prevX + (frames[frameIndex + X] - prevX) * percent) - bone.shearX) * alpha;
