@@ -9,8 +9,7 @@ public class AdsBase : MonoBehaviour {
     public static AdsBase instance {
         get {
             if (_instanceOfAdsBase == null) {
-                GameObject gameObject = new GameObject("RenvezaSDK");
-                gameObject.AddComponent<AdsBase>();
+                new GameObject("RenvezaSDK").AddComponent<AdsBase>();
             }
 
             return _instanceOfAdsBase;

@@ -148,7 +148,6 @@ public class SKLoadMap : MonoBehaviour
     {
         clsBoss = null;
         idBoss = -1;
-        idBoss = -1;
         if (!PlayerPrefs.HasKey("map")) PlayerPrefs.SetInt("map", 22);
         listInfoMap = new List<InfoMap>();
         // Both wave counters start at 1. LoadFullMap then sets countWave to the number of parsed

@@ -18,7 +18,6 @@ public class SKPanelShop : MonoBehaviour, IPointerClickHandler
         // Closes only on a click on the panel's own backdrop, not on its children.
         if (eventData.pointerCurrentRaycast.gameObject == this.gameObject)
         {
-            Vector2 posClick = Camera.main.ScreenToWorldPoint(eventData.position);
             gameObject.SetActive(false);
         }
     }

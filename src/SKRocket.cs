@@ -38,7 +38,7 @@ public class SKRocket : GamePool<SKRocket>
             SKGameManager.Instance.DisableItemEnemy();
             // The box is 7.2 by 12.8 units around the origin, matching the ±3.6 and ±6.4 bounds
             // used elsewhere. A zero cast direction makes this an overlap test.
-            var hits = Physics2D.BoxCastAll(Vector2.zero, new Vector2(7.2f, 12.8f), 0, Vector2.zero, (int)layerMask);
+            var hits = Physics2D.BoxCastAll(Vector2.zero, new Vector2(7.2f, 12.8f), 0, Vector2.zero, layerMask);
             if (hits.Length > 0)
             {
                 for (int i = 0; i < hits.Length; i++)

@@ -43,11 +43,11 @@ public class TestPlayer : MonoBehaviour
         {
             Vector2 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             deltaPos = new Vector3(transform.position[0] - mousePos[0], transform.position[1] - mousePos[1]);
-            var hits = Physics2D.OverlapPoint((Vector2)mousePos);
+            var hit = Physics2D.OverlapPoint(mousePos);
             // A drag starts only when the press lands on this object's own collider.
-            if (hits)
+            if (hit)
             {
-                if (hits.transform == transform)
+                if (hit.transform == transform)
                 {
                     isMove = true;
                 }
