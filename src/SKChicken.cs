@@ -81,10 +81,10 @@ public class SKChicken : MonoBehaviour
         posInit = path[path.Length - 1];
         if (info.Type == 6)
         {
-            var temp = GetComponent<SKChickenSpace>();
-            temp.isInit = true;
-            temp.rigid2d.gravityScale = 0;
-            temp.Attack2();
+            var chickenSpace = GetComponent<SKChickenSpace>();
+            chickenSpace.isInit = true;
+            chickenSpace.rigid2d.gravityScale = 0;
+            chickenSpace.Attack2();
         }
         else if (info.Type == 0)
         {
@@ -138,10 +138,10 @@ public class SKChicken : MonoBehaviour
         }
         if (info.Type == 6)
         {
-            var temp = GetComponent<SKChickenSpace>();
-            temp.isInit = true;
-            temp.rigid2d.gravityScale = 0;
-            temp.Attack2();
+            var chickenSpace = GetComponent<SKChickenSpace>();
+            chickenSpace.isInit = true;
+            chickenSpace.rigid2d.gravityScale = 0;
+            chickenSpace.Attack2();
         }
         else if (info.Type == 0)
         {
@@ -161,7 +161,7 @@ public class SKChicken : MonoBehaviour
            .DOPath(path.points.ToArray(), speed, PathType.CatmullRom, PathMode.Ignore)
            .SetSpeedBased()
            .SetEase(Ease.Linear)
-          .OnComplete(() => { transform.DOLocalMove(GetComponent<SKChicken>().posInit, 1); });
+          .OnComplete(() => { transform.DOLocalMove(posInit, 1); });
     }
 
     public void Attack()
@@ -258,14 +258,13 @@ public class SKChicken : MonoBehaviour
         }
         else
         {
-            string stateNormal = "animation";
             // This restarts the hit bounce so rapid hits do not stack offsets.
             skAni.transform.DOKill();
             skAni.transform.DOLocalMoveY(0.15f, 0.2f).OnComplete(() =>
             {
                 skAni.transform.DOLocalMoveY(0f, 0.2f);
                 if (typeChicken != TypeChicken.ThanhChan)
-                    skAni.AnimationName = stateNormal;
+                    skAni.AnimationName = "animation";
             });
         }
         // The hit sound plays on about one hit in five, to keep it from being spammed.

@@ -181,13 +181,13 @@ public class SKPlayerController : MonoBehaviour
         var list = SKLoadMap.Instance.GetListEnemy();
         if (list.Count > 0)
         {
-            var test = list.Where(x => isOnScreen(x.transform.position)).OrderBy(k => Vector2.Distance(k.transform.position, transform.position)).ToList();
-            if (test.Count > 0)
+            var targets = list.Where(x => isOnScreen(x.transform.position)).OrderBy(k => Vector2.Distance(k.transform.position, transform.position)).ToList();
+            if (targets.Count > 0)
             {
                 // Picks at random among the nearest one to three targets, so shots spread over up
                 // to three enemies instead of always hitting the closest.
-                int index = test.Count > 3 ? 3 : test.Count;
-                return test[Random.Range(0, index)].gameObject;
+                int index = targets.Count > 3 ? 3 : targets.Count;
+                return targets[Random.Range(0, index)].gameObject;
             }
         }
         return null;
@@ -441,9 +441,9 @@ public class SKPlayerController : MonoBehaviour
 
     internal SKRocket InstanceRocket()
     {
-        var skCoin = goRocket.GetComponent<SKRocket>().Spawn();
-        skCoin.transform.localScale = Vector3.one;
-        return skCoin;
+        var rocket = goRocket.GetComponent<SKRocket>().Spawn();
+        rocket.transform.localScale = Vector3.one;
+        return rocket;
     }
 
     private IEnumerator CheckState()
