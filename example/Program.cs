@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
-// The host: registers the scenes, loads the first one, then runs the typed commands of PLAN.md.
+// The host: registers the scenes, loads the first one, then runs the typed commands the README lists.
 public static class Program
 {
     static bool held;

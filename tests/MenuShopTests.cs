@@ -57,7 +57,7 @@ public class MenuShopTests : World
         return win;
     }
 
-    // ---- job 7: win panel ----
+    // ---- win panel ----
 
     [Fact]
     public void WinSavesTheBestUnlocksTheNextMapCountsCoinsAndGoesNext()
@@ -107,7 +107,7 @@ public class MenuShopTests : World
         Assert.Equal(newMax + 1, P("max_map"));
     }
 
-    // ---- job 8: pause panel ----
+    // ---- pause panel ----
 
     [Fact]
     public void PauseFreezesResumesSavesTogglesAndLeaves()
@@ -146,7 +146,7 @@ public class MenuShopTests : World
         Assert.Equal(1, Time.timeScale);
     }
 
-    // ---- job 11: level select ----
+    // ---- level select ----
 
     [Fact]
     public void LevelSelectUnlocksUpToMaxMapMarksTheCurrentAndFliesToTheClickedOne()
@@ -179,7 +179,7 @@ public class MenuShopTests : World
         Assert.Equal(1, P("map"));
     }
 
-    // ---- job 12: pre-level shop ----
+    // ---- pre-level shop ----
 
     void OpenLevelShop(string level = "btnLevel1")
     {
@@ -250,7 +250,7 @@ public class MenuShopTests : World
         Assert.Equal(1200, P("coin"));
     }
 
-    // ---- job 13: bullet shop ----
+    // ---- bullet shop ----
 
     [Fact]
     public void BulletShopBuysAndReturnsPerKindAgainstTheBalance()
@@ -296,7 +296,7 @@ public class MenuShopTests : World
         Assert.False(Obj("btnBot1").GetComponent<Button>().interactable);
     }
 
-    // ---- job 14: ship shop ----
+    // ---- ship shop ----
 
     [Fact]
     public void ShipShopTabsBrowsesBuysWithCoinsEquipsAndRestores()
@@ -367,7 +367,7 @@ public class MenuShopTests : World
         Assert.Equal(1, P("ShipInfo1"));
     }
 
-    // ---- job 15: store ----
+    // ---- store ----
 
     // Unpaid: every buy reaches the store and fails, also after a reload; paid (the stand-in's test call):
     // a coin pack adds its amount once, remove-ads sets its key.
@@ -392,7 +392,7 @@ public class MenuShopTests : World
         Assert.Contains("BuyProductID: FAIL. Not purchasing product", Log);
     }
 
-    // ---- job 16: ads and analytics ----
+    // ---- ads and analytics ----
 
     [Fact]
     public void AdsCallsReachAdsBaseAndTheRemoveAdsOfferStaysWhileUnset()
@@ -412,7 +412,7 @@ public class MenuShopTests : World
         Assert.Equal(47, ((Color32)Obj("BtnRemoveAds").GetComponent<Image>().color).a);
     }
 
-    // ---- job 17: back key ----
+    // ---- back key ----
 
     [Fact]
     public void BackKeyClosesTheNewestPageButNotWhileARoundStarts()

@@ -31,7 +31,7 @@ public class PartsTests : World
     static List<InfoMap> Waves() =>
         (List<InfoMap>)typeof(SKLoadMap).GetField("listInfoMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SKLoadMap.Instance);
 
-    // ---- job 10: tutorial ----
+    // ---- tutorial ----
     [Fact]
     public void TutorialStepsThroughItsTextsOnMap1()
     {
@@ -48,7 +48,7 @@ public class PartsTests : World
         Assert.Null(Obj("TutorialScript"));
     }
 
-    // ---- job 18: sound ----
+    // ---- sound ----
     [Fact]
     public void SoundPoolsEffectsGrowsWhenBusyAndStops()
     {
@@ -90,7 +90,7 @@ public class PartsTests : World
         Assert.False(s.BackgroundSound.isPlaying);
     }
 
-    // ---- job 19: score milestones ----
+    // ---- score milestones ----
     [Fact]
     public void TargetTextShowsItsSpriteAtScoreMilestones()
     {
@@ -117,7 +117,7 @@ public class PartsTests : World
         Assert.Equal("reached1", img.sprite.name);
     }
 
-    // ---- job 20: pages ----
+    // ---- pages ----
     [Fact]
     public void PageFadesEvenWhenPausedAndShopTabsPaint()
     {
@@ -182,7 +182,7 @@ public class PartsTests : World
         Assert.Equal(1, PlayerPrefs.GetInt("Rated"));
     }
 
-    // ---- job 21: the remaining parts ----
+    // ---- the remaining parts ----
     [Fact]
     public void PopupContinuesForExactCoinsAndAsksForMoreWhenShort()
     {

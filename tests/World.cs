@@ -58,7 +58,7 @@ public abstract class World : IDisposable
         Engine.Frame();
     }
 
-    /// <summary>Typed host commands, one a line, as PLAN.md gives them.</summary>
+    /// <summary>Typed host commands, one a line, as the README lists them.</summary>
     protected void Do(params string[] lines)
     {
         foreach (var l in lines) Program.Run(l);
