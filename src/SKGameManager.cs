@@ -99,7 +99,6 @@ public class SKGameManager : MonoBehaviour
         switch (state)
         {
             case StateGame.Pause:
-                stateGame = StateGame.Pause;
                 GamePage.Instance.Popup.ShowPause();
                 break;
             case StateGame.Win:

@@ -83,7 +83,6 @@ public class SelectLevelManager : MonoBehaviour
         btn.GetComponent<AudioSource>().Play();
         // The ship snaps to the button's x, keeps its y, then flies vertically for 1 s.
         phiThuyen.transform.position = new Vector3(btn.transform.position[0], phiThuyen.transform.position[1]);
-        content.transform.parent.GetComponent<ScrollRect>().enabled = false;
         phiThuyen.transform.DOMoveY(btn.transform.position[1], 1).OnComplete(() =>
         {
             effStop.Play();

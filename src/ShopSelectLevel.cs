@@ -188,7 +188,7 @@ public class ShopSelectLevel : MonoBehaviour, IPointerClickHandler
             return;
         }
 
-        PlayerPrefs.SetInt("shopBullet" + itemSelect.idBullet, PlayerPrefs.GetInt("shopBullet" + itemSelect.idBullet) + (value));
+        PlayerPrefs.SetInt("shopBullet" + itemSelect.idBullet, PlayerPrefs.GetInt("shopBullet" + itemSelect.idBullet) + value);
         itemSelect.txtCount.text = "x" + PlayerPrefs.GetInt("shopBullet" + itemSelect.idBullet);
         // For example, buying one at price 20 with 100 coins leaves 80.
         coin = coin - (value * itemSelect.Coin);
